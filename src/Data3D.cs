@@ -2862,7 +2862,7 @@ unsafe class Data3D
         float[] buf = null;
 
         resourseFile = Application.ExecutablePath;
-        resourseFile = resourseFile.Substring(0, resourseFile.LastIndexOf("\\")) + "\\STCTable\\";
+        resourseFile = resourseFile.Substring(0, resourseFile.LastIndexOf(Path.DirectorySeparatorChar)) + "\\STCTable\\";
 
         if (type != 4) return null;
 
@@ -2932,7 +2932,7 @@ unsafe class Data3D
         buf = null;
 
         dir = System.Windows.Forms.Application.ExecutablePath;
-        dir = dir.Substring(0, dir.LastIndexOf("\\")) + "\\DepthTable\\";
+        dir = dir.Substring(0, dir.LastIndexOf(Path.DirectorySeparatorChar)) + "\\DepthTable\\";
 
         if (type != 4) return null;
 
@@ -2996,7 +2996,7 @@ unsafe class Data3D
 
         // メッセージファイルを開く
         filename = Application.ExecutablePath;
-        filename = filename.Substring(0, filename.LastIndexOf("\\"));
+        filename = filename.Substring(0, filename.LastIndexOf(Path.DirectorySeparatorChar));
         if ( Thread.CurrentThread.CurrentCulture.Name.CompareTo("ja-JP") == 0 )
         {
             filename += "\\Jp.dat";

@@ -255,6 +255,99 @@ unsafe partial class FData : IDisposable
         return 0;
     }
     /// <summary>
+    /// Stolt (f-k) migration of the spectrum that MakeFData made, for permittivity Er. MX is the
+    /// trace spacing in metres on X and Y, MT the sample interval in seconds. Each output bin
+    /// (kx, ky, kz) takes the input at f = sign(kz)*sqrt(kz^2 + (v/2)^2*(kx^2 + ky^2)), with
+    /// v = C0/sqrt(Er), interpolated along the frequency axis of its ky plane and scaled by
+    /// |kz|/|f|. The migrated volume is written to result from slice zShift on; fftr and ffti
+    /// are left unchanged. Returns 0, or -1 when a buffer cannot be allocated.
+    /// </summary>
+    public int Migration(float* fftr, float* ffti, int[] result, float Er, float MX, float MT)
+    {
+        float* mr = null, mi = null;
+        float* outr = null, outi = null;
+        try
+        {
+            mr = (float*)Module1.calloc((uint)FXYZSize, 4);
+            mi = (float*)Module1.calloc((uint)FXYZSize, 4);
+            outr = (float*)Module1.calloc((uint)FXYZSize, 4);
+            outi = (float*)Module1.calloc((uint)FXYZSize, 4);
+            if (mr == null || mi == null || outr == null || outi == null)
+            {
+                Debug.WriteLine("error");
+                return -1;
+            }
+            // v/2 in z bins per (cycle/m): a z bin is 1/(FZSize*MT) Hz.
+            double a = 299792458.0 / Math.Sqrt((double)Er) / 2.0 * FZSize * MT;
+            int yh = FZSize / 2;
+            int plane = FXSize * FZSize;
+            for (int y = 0; y < FYSize; y++)
+            {
+                double ky = ((y < FYSize / 2) ? y : y - FYSize) / (FYSize * (double)MX);
+                for (int z = 0; z < FZSize; z++)
+                {
+                    int kz = (z < yh) ? z : z - FZSize;
+                    if (kz == 0)
+                        continue;
+                    for (int x = 0; x < FXSize; x++)
+                    {
+                        double kx = ((x < FXSize / 2) ? x : x - FXSize) / (FXSize * (double)MX);
+                        double f = Math.Sqrt((double)kz * kz + a * a * (kx * kx + ky * ky));
+                        float lr, li;
+                        linear(fftr + y * plane, ffti + y * plane, FXSize, FZSize, x,
+                            (float)(kz > 0 ? f : -f), yh, &lr, &li);
+                        float scale = (float)(Math.Abs(kz) / f);
+                        int n = y * plane + z * FXSize + x;
+                        mr[n] = lr * scale;
+                        mi[n] = li * scale;
+                    }
+                }
+            }
+            DcFilter(mr, mi, FXSize, FZSize, FYSize);
+            ifft3d(mr, mi, outr, outi, FXSize, FZSize, FYSize);
+            ReFormat(result, outr);
+            return 0;
+        }
+        finally
+        {
+            if (mr != null)
+                Module1.free(mr);
+            if (mi != null)
+                Module1.free(mi);
+            if (outr != null)
+                Module1.free(outr);
+            if (outi != null)
+                Module1.free(outi);
+        }
+    }
+    /// <summary>
+    /// Runs ErChk on copies of the spectra through the Method delegate, keeping the window
+    /// responsive until result has stored its value, and returns ErResult(). Returns 0 when the
+    /// copies cannot be allocated.
+    /// </summary>
+    public int StartErChk2(float* fftr, float* ffti, int[] input, float Er, float MX, float MT, byte[] chktable)
+    {
+        FFTR = (float*)Module1.calloc((uint)FXYZSize, 4);
+        FFTI = (float*)Module1.calloc((uint)FXYZSize, 4);
+        if (FFTR == null || FFTI == null)
+        {
+            du();
+            return 0;
+        }
+        Buffer.MemoryCopy(fftr, FFTR, (long)FXYZSize * 4, (long)FXYZSize * 4);
+        Buffer.MemoryCopy(ffti, FFTI, (long)FXYZSize * 4, (long)FXYZSize * 4);
+        INPUT = input;
+        Method method = new Method(ErChk);
+        method.BeginInvoke(Er, MX, MT, chktable, new AsyncCallback(result), method);
+        // result clears INPUT last, after it has stored the return value.
+        while (INPUT != null)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(1);
+        }
+        return ErResult();
+    }
+    /// <summary>
     /// Scores result, as left by Migration, against INPUT. The tolerance for cells of INPUT 1 is
     /// 90% of their largest |result-1|, and likewise for 2, so a largest deviation of 50 gives 45.
     /// Over cells that chktable marks 1 or 2, it returns the truncated mean of the differences

@@ -7,6 +7,31 @@ internal partial class HKey
     }
 
     /// <summary>
+    /// Finds the attached keys and returns LockStarKey(): 0 when one holds the licence, else -1.
+    /// </summary>
+    public Int32 KeyCheck()
+    {
+        Module1.PidCounter = SKAPI.FindKeys() - 1;
+        return LockStarKey();
+    }
+
+    /// <summary>
+    /// 1 when key i holds this program's licence on the first kind of key, else 0.
+    /// </summary>
+    public Int32 LockStarKey1(Int32 i)
+    {
+        return SKAPI.CheckKey(i, 1);
+    }
+
+    /// <summary>
+    /// 1 when key i holds this program's licence on the second kind of key, else 0.
+    /// </summary>
+    public Int32 LockStarKey2(Int32 i)
+    {
+        return SKAPI.CheckKey(i, 2);
+    }
+
+    /// <summary>
     /// Returns 0 as soon as any index from 0 to PidCounter inclusive gets 1 back, else -1;
     /// SKAPIClose runs on every exit path.
     /// </summary>

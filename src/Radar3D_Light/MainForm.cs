@@ -4578,7 +4578,7 @@ namespace Radar3D_Light
             String str;
             str = Application.ExecutablePath;
             // The manuals are looked up in the executable's folder.
-            str = str.Substring(0, str.LastIndexOf("\\"));
+            str = str.Substring(0, str.LastIndexOf(Path.DirectorySeparatorChar));
             string currentCultureName = Thread.CurrentThread.CurrentCulture.Name;
             // Only exactly "ja-JP" gets the Japanese manual; every other culture gets English.
             if (currentCultureName.CompareTo("ja-JP") == 0)
@@ -4598,7 +4598,7 @@ namespace Radar3D_Light
 		{
             String str;
             str = Application.ExecutablePath;
-            str = str.Substring(0, str.LastIndexOf("\\"));
+            str = str.Substring(0, str.LastIndexOf(Path.DirectorySeparatorChar));
             string currentCultureName = Thread.CurrentThread.CurrentCulture.Name;
             if (currentCultureName.CompareTo("ja-JP") == 0)
 			{

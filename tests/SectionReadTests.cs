@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using NUnit.Framework;
+
+namespace Radar3D_Light.Tests
+{
+    [TestFixture]
+    public class SectionReadTests
+    {
+        [Test]
+        public void ReadSectionDataFromTheMenu()
+        {
+            MainForm form = Survey.Open(false);
+            bool progressShown = false;
+            using (Answerer a = new Answerer())
+            {
+                a.FilePath = Survey.FirstFile;
+                a.OnForm = f =>
+                {
+                    progressShown |= f is ProcMessage;
+                    if (f is SetDataInfo)
+                    {
+                        // 11 vertical and 11 horizontal lines down to 3 each; pitch stays 5 cm.
+                        for (int i = 0; i < 8; i++)
+                        {
+                            Ui.Click(f, "button1_Click");
+                            Ui.Click(f, "button3_Click");
+                        }
+                        Ui.Get<Button>(f, "btnRead").PerformClick();
+                    }
+                };
+                // The handler the menu item runs once the key check has enabled it.
+                Ui.Click(form, "MenuFileRead2D_Click");
+                Assert.IsEmpty(a.Messages);
+            }
+            Assert.IsTrue(progressShown);
+            Assert.IsFalse(Application.OpenForms.OfType<ProcMessage>().Any());
+            Assert.AreEqual("3D_MAKER200 Win  " + Survey.FirstFile, form.Text);
+            Assert.AreEqual(14, Ui.Get<PictureBox>(form, "pb3DViewA").Image.Width);
+            Assert.IsNotNull(Ui.Get<PictureBox>(form, "pb2DViewX").Image);
+            Assert.AreEqual(20, Ui.Get<TrackBar>(form, "barViewWidth").Value);
+            form.Close();
+        }
+
+        [Test]
+        public void StopButtonEndsTheReadWithoutData()
+        {
+            Data3D d = new Data3D();
+            using (Answerer a = new Answerer())
+            {
+                a.OnForm = f =>
+                {
+                    if (f is ProcMessage)
+                        Ui.Get<Button>(f, "btnStop").PerformClick();
+                };
+                d.Read2D(Survey.Lines, Survey.Lines, Survey.Pitch, 0, Survey.FirstFile);
+                Assert.AreEqual(new[] { d.GetMessage("FrmProcStop") }, a.Messages);
+            }
+            Assert.IsFalse(d.HasData());
+        }
+        [Test]
+        public void AnalysedPermittivityComesFromTheSearch()
+        {
+            Data3D d = new Data3D();
+            d.Read2D(Survey.Lines, Survey.Lines, Survey.Pitch, 1, Survey.FirstFile);
+            Assert.IsTrue(d.HasData());
+            // ChkEr tries 11, 9, 7 and 5, then the best one plus or minus 0.5 and 1.
+            Assert.Contains(d.GetEr(), new[] { 4f, 4.5f, 5f, 5.5f, 6f, 6.5f, 7f, 7.5f, 8f, 8.5f, 9f, 9.5f, 10f, 10.5f, 11f, 11.5f, 12f });
+            Assert.AreNotEqual(8f, d.GetEr());
+        }
+
+        [Test]
+        public void ReadRefusesTooFewOrOnlyLineNumberedFiles()
+        {
+            Data3D d = new Data3D();
+            string lineFiles = Survey.NewFolder();
+            File.Copy(Survey.FirstFile, Path.Combine(lineFiles, "S_V01.KHS"));
+            using (Answerer a = new Answerer())
+            {
+                d.Read2D(Survey.Lines, Survey.Lines + 1, Survey.Pitch, 0, Survey.FirstFile);
+                d.Read2D(1, 0, Survey.Pitch, 0, Path.Combine(lineFiles, "S_V01.KHS"));
+                Assert.AreEqual(new[] { d.GetMessage("MeasureCountErr"), d.GetMessage("FileFormatError") }, a.Messages);
+            }
+            Assert.IsFalse(d.HasData());
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Radar3D_Light.Tests
+{
+    /// <summary>
+    /// Section files and a saved analysis made the way the program reads them.
+    /// </summary>
+    static class Survey
+    {
+        public const int Lines = 3;
+        public const int Pitch = 5;
+        const int Traces = 42;
+        static string folder;
+        static string saved;
+
+        public static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "radar3d-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// The first of six .KHS sections: three vertical lines, then three horizontal ones, 5 cm
+        /// apart, over a point reflector 15 cm deep below the middle of the grid.
+        /// </summary>
+        public static string FirstFile
+        {
+            get
+            {
+                if (folder == null)
+                {
+                    folder = NewFolder();
+                    for (int n = 0; n < 2 * Lines; n++)
+                        WriteKhs(Path.Combine(folder, string.Format("L{0:00}.KHS", n + 1)), n % Lines * Pitch);
+                }
+                return Path.Combine(folder, "L01.KHS");
+            }
+        }
+
+        /// <summary>
+        /// A .r3d7 that Data3D.Save3DData wrote from a read of FirstFile: Er 9.5, depth window 2 to
+        /// 17 cm, sensitivity bar 4, core size 7, cursor (0.25, 0.5, 0.3), no reversal or rotation.
+        /// </summary>
+        public static string R3d7
+        {
+            get
+            {
+                if (saved == null)
+                {
+                    Data3D d = new Data3D();
+                    d.Read2D(Lines, Lines, Pitch, 0, FirstFile);
+                    d.SetEr(9.5f);
+                    saved = Path.Combine(NewFolder(), "survey.r3d7");
+                    d.Save3DData(saved, 0.25f, 0.5f, 0.3f, 2, 15, 4, 7, 0, 0, "", "", "");
+                }
+                return saved;
+            }
+        }
+
+        /// <summary>
+        /// The main window as the program starts it, with the key warning answered and, when load
+        /// is set, R3d7 opened through File > read 3D data.
+        /// </summary>
+        public static MainForm Open(bool load)
+        {
+            MainForm form = new MainForm();
+            using (Answerer a = new Answerer())
+            {
+                form.Show();
+                if (load)
+                {
+                    a.FilePath = R3d7;
+                    Ui.Click(form, "MenuRead3D_Click");
+                }
+            }
+            return form;
+        }
+
+        /// <summary>
+        /// One section 'line' cm from the grid's edge, its traces 0.25 cm apart: type 0, a text
+        /// line with the survey date at character 18, the trace count at 0x68, and each trace a
+        /// wavelet at the reflector's two-way time (Er 8), stored times 16.
+        /// </summary>
+        static void WriteKhs(string path, int line)
+        {
+            byte[] b = new byte[13832 + 3074 * Traces];
+            byte[] text = Encoding.ASCII.GetBytes("GROUND RADAR    2026/12/13 10:00:00 \r\n");
+            Array.Copy(text, 0, b, 2, text.Length);
+            b[0x68] = Traces;
+            double v = 29.9792458 / Math.Sqrt(8.0);
+            for (int j = 0; j < Traces; j++)
+            {
+                double r2 = (line - 5.0) * (line - 5.0) + (j * 0.25 - 5.0) * (j * 0.25 - 5.0);
+                double t = 17 + 2 * Math.Sqrt(15 * 15 + r2) / v / 0.015625;
+                for (int i = 0; i < 768; i++)
+                {
+                    double a = (i - t) * (i - t) / 16.0;
+                    short s = (short)(1000 * (1 - 2 * a) * Math.Exp(-a) * 16);
+                    BitConverter.GetBytes(s).CopyTo(b, 13832 + 3074 * j + 2 * i);
+                }
+            }
+            File.WriteAllBytes(path, b);
+        }
+    }
+}
