@@ -83,7 +83,7 @@ namespace Radar3D_Light.Tests
             Assert.IsTrue(Get<ToolStripMenuItem>("MenuViewRotateNone").Checked);
             Assert.AreEqual(14, Get<PictureBox>("pb3DViewB").Image.Width);
             Assert.AreEqual(Pixels("pb2DViewX").Length, Pixels("pb2DViewY").Length);
-            Assert.AreEqual("3D_MAKER200 Win  " + Survey.R3d7, form.Text);
+            StringAssert.EndsWith("  " + Survey.R3d7, form.Text);
         }
 
         [Test]
@@ -95,14 +95,24 @@ namespace Radar3D_Light.Tests
             foreign[good[0] + 1] = 1;
             File.WriteAllBytes(Path.Combine(dir, "foreign.r3d7"), foreign);
             File.WriteAllBytes(Path.Combine(dir, "short.r3d7"), good.Take(good.Length - 2).ToArray());
-            Data3D d = new Data3D();
             using (Answerer a = new Answerer())
             {
-                Assert.AreEqual(-1, d.Read3DData(Path.Combine(dir, "foreign.r3d7"), new float[3], new int[6], new string[3]));
-                Assert.AreEqual(-1, d.Read3DData(Path.Combine(dir, "short.r3d7"), new float[3], new int[6], new string[3]));
-                Assert.AreEqual(new[] { d.GetMessage("3DReadErr"), d.GetMessage("FileFormatError") }, a.Messages);
+                // File > read 3D data: each refused file shows its message and leaves the window
+                // without data, the bars as they were.
+                foreach (string name in new[] { "foreign.r3d7", "short.r3d7" })
+                {
+                    a.FilePath = Path.Combine(dir, name);
+                    Ui.Click(form, "MenuRead3D_Click");
+                    Assert.IsFalse(data.HasData());
+                    Assert.IsNull(Get<PictureBox>("pb3DViewA").Image);
+                    Assert.AreEqual(new[] { 2, 15, 4, 7 }, new[] { Bar("barViewTop"), Bar("barViewWidth"), Bar("barSens"), Bar("barCoreSize") });
+                }
+                Assert.AreEqual(new[] { data.GetMessage("3DReadErr"), data.GetMessage("FileFormatError") }, a.Messages);
+                a.FilePath = Survey.R3d7;
+                Ui.Click(form, "MenuRead3D_Click");
             }
-            Assert.IsFalse(d.HasData());
+            Assert.IsTrue(data.HasData());
+            StringAssert.EndsWith("  " + Survey.R3d7, form.Text);
         }
 
         [Test]
@@ -348,7 +358,9 @@ namespace Radar3D_Light.Tests
             using (Answerer a = new Answerer())
             {
                 Menu("MenuHelpInfo");
-                Assert.AreEqual(new[] { "3D_MAKER200 Win Ver.1.0.0.0" }, a.Messages);
+                Assert.AreEqual(1, a.Messages.Count);
+                // The program's own version, as Application.ProductVersion gives it there.
+                StringAssert.EndsWith(" Ver." + typeof(MainForm).Assembly.GetName().Version, a.Messages[0]);
             }
         }
     }

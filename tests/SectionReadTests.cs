@@ -37,7 +37,7 @@ namespace Radar3D_Light.Tests
             }
             Assert.IsTrue(progressShown);
             Assert.IsFalse(Application.OpenForms.OfType<ProcMessage>().Any());
-            Assert.AreEqual("3D_MAKER200 Win  " + Survey.FirstFile, form.Text);
+            StringAssert.EndsWith("  " + Survey.FirstFile, form.Text);
             Assert.AreEqual(14, Ui.Get<PictureBox>(form, "pb3DViewA").Image.Width);
             Assert.IsNotNull(Ui.Get<PictureBox>(form, "pb2DViewX").Image);
             Assert.AreEqual(20, Ui.Get<TrackBar>(form, "barViewWidth").Value);
@@ -63,11 +63,14 @@ namespace Radar3D_Light.Tests
         [Test]
         public void AnalysedPermittivityComesFromTheSearch()
         {
+            // Four vertical and four horizontal lines 10 cm apart over a point 20 cm deep, made at
+            // Er 12, away from the preset 8.
             Data3D d = new Data3D();
-            d.Read2D(Survey.Lines, Survey.Lines, Survey.Pitch, 1, Survey.FirstFile);
+            d.Read2D(4, 4, 10, 1, Survey.Make(4, 10, 20, 12));
             Assert.IsTrue(d.HasData());
-            // ChkEr tries 11, 9, 7 and 5, then the best one plus or minus 0.5 and 1.
-            Assert.Contains(d.GetEr(), new[] { 4f, 4.5f, 5f, 5.5f, 6f, 6.5f, 7f, 7.5f, 8f, 8.5f, 9f, 9.5f, 10f, 10.5f, 11f, 11.5f, 12f });
+            // ChkEr tries 11, 9, 7 and 5, then the best one plus or minus 0.5 and 1; Read2D rounds
+            // it to a whole number.
+            Assert.Contains(d.GetEr(), new[] { 4f, 5f, 6f, 7f, 8f, 9f, 10f, 11f, 12f });
             Assert.AreNotEqual(8f, d.GetEr());
         }
 

@@ -11,7 +11,6 @@ namespace Radar3D_Light.Tests
     {
         public const int Lines = 3;
         public const int Pitch = 5;
-        const int Traces = 42;
         static string folder;
         static string saved;
 
@@ -24,20 +23,29 @@ namespace Radar3D_Light.Tests
 
         /// <summary>
         /// The first of six .KHS sections: three vertical lines, then three horizontal ones, 5 cm
-        /// apart, over a point reflector 15 cm deep below the middle of the grid.
+        /// apart, over a point reflector 15 cm deep below the middle of the grid, made at Er 8.
         /// </summary>
         public static string FirstFile
         {
             get
             {
                 if (folder == null)
-                {
-                    folder = NewFolder();
-                    for (int n = 0; n < 2 * Lines; n++)
-                        WriteKhs(Path.Combine(folder, string.Format("L{0:00}.KHS", n + 1)), n % Lines * Pitch);
-                }
+                    folder = Path.GetDirectoryName(Make(Lines, Pitch, 15, 8));
                 return Path.Combine(folder, "L01.KHS");
             }
+        }
+
+        /// <summary>
+        /// A new folder of 'lines' vertical, then 'lines' horizontal sections 'pitch' cm apart over
+        /// a point reflector 'depth' cm below the middle of the grid, made at permittivity er;
+        /// returns the first file.
+        /// </summary>
+        public static string Make(int lines, int pitch, int depth, double er)
+        {
+            string dir = NewFolder();
+            for (int n = 0; n < 2 * lines; n++)
+                WriteKhs(Path.Combine(dir, string.Format("L{0:00}.KHS", n + 1)), n % lines * pitch, (lines - 1) * pitch, depth, er);
+            return Path.Combine(dir, "L01.KHS");
         }
 
         /// <summary>
@@ -80,21 +88,23 @@ namespace Radar3D_Light.Tests
         }
 
         /// <summary>
-        /// One section 'line' cm from the grid's edge, its traces 0.25 cm apart: type 0, a text
-        /// line with the survey date at character 18, the trace count at 0x68, and each trace a
-        /// wavelet at the reflector's two-way time (Er 8), stored times 16.
+        /// One section 'line' cm from the edge of a grid 'width' cm wide, its traces 0.25 cm apart
+        /// and one beyond: type 0, a text line with the survey date at character 18, the trace
+        /// count at 0x68, and each trace a wavelet at the reflector's two-way time, stored times 16.
         /// </summary>
-        static void WriteKhs(string path, int line)
+        static void WriteKhs(string path, int line, int width, int depth, double er)
         {
-            byte[] b = new byte[13832 + 3074 * Traces];
+            int traces = width * 4 + 2;
+            double mid = width / 2.0;
+            byte[] b = new byte[13832 + 3074 * traces];
             byte[] text = Encoding.ASCII.GetBytes("GROUND RADAR    2026/12/13 10:00:00 \r\n");
             Array.Copy(text, 0, b, 2, text.Length);
-            b[0x68] = Traces;
-            double v = 29.9792458 / Math.Sqrt(8.0);
-            for (int j = 0; j < Traces; j++)
+            b[0x68] = (byte)traces;
+            double v = 29.9792458 / Math.Sqrt(er);
+            for (int j = 0; j < traces; j++)
             {
-                double r2 = (line - 5.0) * (line - 5.0) + (j * 0.25 - 5.0) * (j * 0.25 - 5.0);
-                double t = 17 + 2 * Math.Sqrt(15 * 15 + r2) / v / 0.015625;
+                double r2 = (line - mid) * (line - mid) + (j * 0.25 - mid) * (j * 0.25 - mid);
+                double t = 17 + 2 * Math.Sqrt(depth * depth + r2) / v / 0.015625;
                 for (int i = 0; i < 768; i++)
                 {
                     double a = (i - t) * (i - t) / 16.0;

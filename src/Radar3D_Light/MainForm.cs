@@ -4432,7 +4432,8 @@ namespace Radar3D_Light
 				pb2DViewY.Refresh();
 				pbAMode.Refresh();
 				this.Text = "3D_MAKER200 Win";
-				data3D.Read3DData(openFile1.FileName,xyz,param,filenames);
+				if( data3D.Read3DData(openFile1.FileName,xyz,param,filenames) < 0)
+					return;
 				FileName = openFile1.FileName;
 				// param follows Save3DData's argument order: top, width, raw sensitivity bar
 				// (0..7), core size, reversal code, rotation code. The bars still carry the maxima
