@@ -11,7 +11,7 @@ namespace Radar3D_Light.Tests
     {
         public const int Lines = 3;
         public const int Pitch = 5;
-        static string folder;
+        static string first;
         static string saved;
 
         public static string NewFolder()
@@ -29,9 +29,9 @@ namespace Radar3D_Light.Tests
         {
             get
             {
-                if (folder == null)
-                    folder = Path.GetDirectoryName(Make(Lines, Pitch, 15, 8));
-                return Path.Combine(folder, "L01.KHS");
+                if (first == null)
+                    first = Make(Lines, Pitch, 15, 8);
+                return first;
             }
         }
 
