@@ -254,6 +254,10 @@ namespace Radar3D_Light.Tests
             Assert.IsFalse(Get<ToolStripMenuItem>("MenuView2DMig").Checked);
             Assert.AreNotEqual(depth, Pixels("pb3DViewB"));
             Menu("MenuView2DMig");
+            // A window below the reflector, where only the core mark shows it.
+            Get<TrackBar>("barViewTop").Value = 20;
+            Ui.Click(form, "barViewTop_Scroll");
+            depth = Pixels("pb3DViewB");
             Menu("MenuViewCoreMark");
             Assert.AreNotEqual(depth, Pixels("pb3DViewB"));
 

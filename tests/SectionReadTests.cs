@@ -70,8 +70,7 @@ namespace Radar3D_Light.Tests
             Assert.IsTrue(d.HasData());
             // ChkEr tries 11, 9, 7 and 5, then the best one plus or minus 0.5 and 1; Read2D rounds
             // it to a whole number.
-            Assert.Contains(d.GetEr(), new[] { 4f, 5f, 6f, 7f, 8f, 9f, 10f, 11f, 12f });
-            Assert.AreNotEqual(8f, d.GetEr());
+            Assert.AreEqual(12f, d.GetEr(), 1f);
         }
 
         [Test]

@@ -90,7 +90,9 @@ namespace Radar3D_Light.Tests
         /// <summary>
         /// One section 'line' cm from the edge of a grid 'width' cm wide, its traces 0.25 cm apart
         /// and one beyond: type 0, a text line with the survey date at character 18, the trace
-        /// count at 0x68, and each trace a wavelet at the reflector's two-way time, stored times 16.
+        /// count at 0x68, and each trace the direct wave at time zero (sample 17) and the echo at
+        /// the reflector's two-way time, the same pulse inside the program's pass band, stored
+        /// times 16.
         /// </summary>
         static void WriteKhs(string path, int line, int width, int depth, double er)
         {
@@ -107,8 +109,9 @@ namespace Radar3D_Light.Tests
                 double t = 17 + 2 * Math.Sqrt(depth * depth + r2) / v / 0.015625;
                 for (int i = 0; i < 768; i++)
                 {
-                    double a = (i - t) * (i - t) / 16.0;
-                    short s = (short)(1000 * (1 - 2 * a) * Math.Exp(-a) * 16);
+                    double a = (i - t) * (i - t) / 64.0;
+                    double a0 = (i - 17) * (i - 17) / 64.0;
+                    short s = (short)(1000 * ((1 - 2 * a) * Math.Exp(-a) + (1 - 2 * a0) * Math.Exp(-a0)) * 16);
                     BitConverter.GetBytes(s).CopyTo(b, 13832 + 3074 * j + 2 * i);
                 }
             }
