@@ -109,13 +109,20 @@ namespace Radar3D_Light.Tests
                 double t = 17 + 2 * Math.Sqrt(depth * depth + r2) / v / 0.015625;
                 for (int i = 0; i < 768; i++)
                 {
-                    double a = (i - t) * (i - t) / 64.0;
-                    double a0 = (i - 17) * (i - 17) / 64.0;
-                    short s = (short)(1000 * ((1 - 2 * a) * Math.Exp(-a) + (1 - 2 * a0) * Math.Exp(-a0)) * 16);
+                    short s = (short)(1000 * (Pulse(i - t) + Pulse(i - 17)) * 16);
                     BitConverter.GetBytes(s).CopyTo(b, 13832 + 3074 * j + 2 * i);
                 }
             }
             File.WriteAllBytes(path, b);
+        }
+
+        /// <summary>
+        /// The pulse 'samples' away from its centre, 1 there.
+        /// </summary>
+        static double Pulse(double samples)
+        {
+            double a = samples * samples / 64.0;
+            return (1 - 2 * a) * Math.Exp(-a);
         }
     }
 }
