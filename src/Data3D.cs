@@ -329,10 +329,10 @@ unsafe class Data3D
             else
             {
                 int[] dataCheck = ChkInputData2(CompData, this.XSize, this.YSize, this.ZSize);
-                int temp = Convert.ToInt32(ChkEr(fftr, ffti, dataCheck, MX, MT));
+                float temp = ChkEr(fftr, ffti, dataCheck, MX, MT);
                 dataCheck = null;
 
-                if (temp == 0)
+                if (temp == 0f)
                 {
                     MessageBox.Show(GetMessage("MomoryErr"), "3D_MAKER200 Win", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
@@ -353,10 +353,9 @@ unsafe class Data3D
         finally
         {
             if (FFT != null) FFT.Dispose();
-            procMsg.Close();
-            
             if (procMsg != null)
             {
+                this.procMsg.Close();
                 this.procMsg.Dispose();
                 this.procMsg = null;
             }
@@ -525,9 +524,9 @@ unsafe class Data3D
         finally
         {
             if (FFT != null) FFT.Dispose();
-            procMsg.Close();
             if (procMsg != null)
             {
+                this.procMsg.Close();
                 this.procMsg.Dispose();
                 this.procMsg = null;
             }
@@ -1149,10 +1148,7 @@ unsafe class Data3D
 
     public int Read3DData(string filename, float[] cur, int[] view, string[] mem)
     {
-        byte[] bR1;
-        byte[] bR2;
-        byte[] bR3;
-        int i, count;
+        int i;
         BinaryReader br = new BinaryReader(File.Open(filename, FileMode.Open));
 
         // 測定日時
@@ -1212,23 +1208,13 @@ unsafe class Data3D
         this.mRegion = "";
         this.mDevice = "";
 
-        count = br.ReadByte();
-        if (count > 0)
+        // Save3DData writes each memo as a string: a 7-bit encoded length, more than one byte
+        // from 128 bytes on, then the UTF-8 bytes.
+        mem[0] = br.ReadString();
+        mem[1] = br.ReadString();
+        mem[2] = br.ReadString();
+        if (mem[2].Length > 0)
         {
-            bR1 = br.ReadBytes(count);
-            mem[0] = System.Text.Encoding.UTF8.GetString(bR1);
-        }
-        count = br.ReadByte();
-        if (count > 0)
-        {
-            bR2 = br.ReadBytes(count);
-            mem[1] = System.Text.Encoding.UTF8.GetString(bR2);
-        }
-        count = br.ReadByte();
-        if (count > 0)
-        {
-            bR3 = br.ReadBytes(count);
-            mem[2] = System.Text.Encoding.UTF8.GetString(bR3);
             char[] separator = new char[] { ',' };
             string[] str = mem[2].Split(separator);
             if (str.Length >= 5)
@@ -1473,7 +1459,7 @@ unsafe class Data3D
                     else if (c < depth)
                     {
                         c = depth;
-                        if (ave / num > 64) nd++;
+                        if (num > 0 && ave / num > 64) nd++;
                         ave = 0; num = 0;
                     }
                 }
@@ -1533,7 +1519,7 @@ unsafe class Data3D
                     else if (c < depth)
                     {
                         c = depth;
-                        if (ave / num > 64)
+                        if (num > 0 && ave / num > 64)
                         {
                             bw.Write((byte)(xMax - xi));
                             bw.Write((byte)yi);
@@ -1733,6 +1719,7 @@ unsafe class Data3D
                     for (i = 0; i < this.VCount; i++)
                     {
                         V[i] = ReadHS200Data(newfiles[chk + i]);
+                        if (V[i] == null) return -1;
                     }
                 }
             }
@@ -1745,6 +1732,7 @@ unsafe class Data3D
                     for (i = 0; i < this.HCount; i++)
                     {
                         H[i] = ReadHS200Data(newfiles[this.VCount + chk + i]);
+                        if (H[i] == null) return -1;
                     }
                 }
             }
@@ -1995,6 +1983,7 @@ unsafe class Data3D
                 return -2;
             }
 
+            this.mSubtractWave = new short[this.SmplZ];
             this.procMsg.SetMessage(GetMessage("ProcFileRead"), 2);
             if (this.VCount > 0)
             {
@@ -2004,6 +1993,7 @@ unsafe class Data3D
                     for (i = 0; i < this.VCount; i++)
                     {
                         V[i] = ReadHS200Data(newfiles[chk + i]);
+                        if (V[i] == null) return -1;
                     }
                 }
             }
@@ -2016,6 +2006,7 @@ unsafe class Data3D
                     for (i = 0; i < this.HCount; i++)
                     {
                         H[i] = ReadHS200Data(newfiles[this.VCount + chk + i]);
+                        if (H[i] == null) return -1;
                     }
                 }
             }
@@ -3336,6 +3327,8 @@ unsafe class Data3D
             if (er == 0)
             {
                 if (F != null) F.Dispose();
+                Module1.free((void*)zftmp);
+                Module1.free((void*)fztmp);
                 return -1;
             }
             // マイグレーション

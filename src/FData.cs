@@ -905,7 +905,8 @@ unsafe partial class FData : IDisposable
     /// each k below fzsize/2, one weight scales row k and its mirror row fzsize-k-1 across all X in
     /// every Y plane. With fzsize odd, the middle row is never scaled. Below low the weight is 0,
     /// and from low to low+width it rises as a half cosine: k = low gives 0 and k = low+width/2
-    /// gives 0.5. Above high it is 0, and in the middle band 1.
+    /// gives 0.5. From high-width to high it falls the same way to 0, above high it is 0, and in
+    /// the middle band 1.
     /// </summary>
     private void ncut_hanning(float* ar, float* ai, int fxsize, int fzsize, int fysize,
         int low, int high, int width)
@@ -936,7 +937,7 @@ unsafe partial class FData : IDisposable
                     t = 0.0f;
                 else if (k > third)
                 {
-                    t = (float)(0.5 - Math.Cos((k - low) * angle) * 0.5);
+                    t = (float)(0.5 - Math.Cos((high - k) * angle) * 0.5);
                 }
                 else
                 {

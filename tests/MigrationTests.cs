@@ -97,6 +97,20 @@ namespace Radar3D_Light.Tests
             Assert.AreEqual(expected, started);
         }
 
+        [Test]
+        public void FilterTapersTheHighCut()
+        {
+            // A cosine on every trace, in the falling edge of the program's band (35, 4, 20):
+            // with 256 samples, bins 52 to 64 fall from 1 to 0, and bin 54 keeps most of it.
+            int[] wave = new int[Z * 4 * 4];
+            for (int n = 0; n < wave.Length; n++)
+                wave[n] = (int)(1000 * Math.Cos(2 * Math.PI * 54 * (n / 16) / Z));
+            FData f = new FData(4, 4, Z, 0);
+            Assert.AreEqual(0, f.Filter(wave, 35, 4, 20));
+            f.Dispose();
+            Assert.AreEqual(900, wave[5], 100);
+        }
+
         float* Copy(float* from)
         {
             float* to = (float*)Module1.calloc((uint)fd.GetFDataSize(), 4);

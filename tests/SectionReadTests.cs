@@ -64,28 +64,42 @@ namespace Radar3D_Light.Tests
         public void AnalysedPermittivityComesFromTheSearch()
         {
             // Four vertical and four horizontal lines 10 cm apart over a point 20 cm deep, made at
-            // Er 12, away from the preset 8.
+            // Er 11.5, away from the preset 8.
             Data3D d = new Data3D();
-            d.Read2D(4, 4, 10, 1, Survey.Make(4, 10, 20, 12));
+            d.Read2D(4, 4, 10, 1, Survey.Make(4, 10, 20, 11.5));
             Assert.IsTrue(d.HasData());
-            // ChkEr tries 11, 9, 7 and 5, then the best one plus or minus 0.5 and 1; Read2D rounds
-            // it to a whole number.
-            Assert.AreEqual(12f, d.GetEr(), 1f);
+            // ChkEr tries 11, 9, 7 and 5, then the best one plus or minus 0.5 and 1; Read2D keeps
+            // the half step.
+            Assert.AreEqual(11.5f, d.GetEr());
         }
 
         [Test]
-        public void ReadRefusesTooFewOrOnlyLineNumberedFiles()
+        public void ReadRefusesTooFewLineNumberedOrUnknownFiles()
         {
             Data3D d = new Data3D();
             string lineFiles = Survey.NewFolder();
             File.Copy(Survey.FirstFile, Path.Combine(lineFiles, "S_V01.KHS"));
+            // A section whose data type is neither -4 nor 0.
+            string unknown = Survey.Make(Survey.Lines, Survey.Pitch, 15, 8);
+            byte[] b = File.ReadAllBytes(unknown);
+            b[0] = 5;
+            File.WriteAllBytes(unknown, b);
             using (Answerer a = new Answerer())
             {
                 d.Read2D(Survey.Lines, Survey.Lines + 1, Survey.Pitch, 0, Survey.FirstFile);
                 d.Read2D(1, 0, Survey.Pitch, 0, Path.Combine(lineFiles, "S_V01.KHS"));
-                Assert.AreEqual(new[] { d.GetMessage("MeasureCountErr"), d.GetMessage("FileFormatError") }, a.Messages);
+                d.Read2D(Survey.Lines, Survey.Lines, Survey.Pitch, 0, unknown);
+                Assert.AreEqual(new[] { d.GetMessage("MeasureCountErr"), d.GetMessage("FileFormatError"), d.GetMessage("TypeSelectErr") }, a.Messages);
             }
             Assert.IsFalse(d.HasData());
+        }
+
+        [Test]
+        public void Ver7ReaderReadsOnAFreshStart()
+        {
+            Data3D d = new Data3D();
+            d.Read2D_ver7(Survey.Lines, Survey.Lines, Survey.Pitch, 0, Survey.FirstFile);
+            Assert.IsTrue(d.HasData());
         }
     }
 }
