@@ -87,6 +87,30 @@ namespace Radar3D_Light.Tests
         }
 
         [Test]
+        public void Read3DFitsTheBarsToADeeperWindowAndReadsLongMemos()
+        {
+            // Saved at Er 2, 124 cm deep, with a window below what the bars reach at Er 9.5 and a
+            // memo whose length takes two bytes.
+            Data3D deep = new Data3D();
+            deep.Read3DData(Survey.R3d7, new float[3], new int[6], new string[3]);
+            deep.SetEr(2f);
+            int depth = deep.GetMaxDepth();
+            string path = Path.Combine(Survey.NewFolder(), "deep.r3d7");
+            string company = new string('c', 200);
+            deep.Save3DData(path, 0.25f, 0.5f, 0.3f, 60, 50, 4, 7, 0, 0, "", "", company + ",user,site,region,device");
+            using (Answerer a = new Answerer())
+            {
+                a.FilePath = path;
+                Ui.Click(form, "MenuRead3D_Click");
+                Assert.IsEmpty(a.Messages);
+            }
+            Assert.AreEqual(new[] { 60, 50 }, new[] { Bar("barViewTop"), Bar("barViewWidth") });
+            Assert.AreEqual(new[] { "60", "50" }, new[] { Text("tbViewTopText"), Text("tbViewWidthText") });
+            Assert.AreEqual(new[] { depth - 50, depth - 60 }, new[] { Get<TrackBar>("barViewTop").Maximum, Get<TrackBar>("barViewWidth").Maximum });
+            Assert.AreEqual(new[] { company, "device" }, new[] { data.mCompany, data.mDevice });
+        }
+
+        [Test]
         public void Read3DRefusesForeignAndTruncatedFiles()
         {
             string dir = Survey.NewFolder();

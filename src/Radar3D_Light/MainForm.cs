@@ -1780,7 +1780,9 @@ namespace Radar3D_Light
 			// keeps its value meanwhile.
 			if( 0 < str.Length)
 			{
-				ii = Convert.ToInt32(str);
+				// Pasted text passes the key filter. When it is no number, it counts as below the
+				// minimum, so the box returns to the bar's value.
+				ii = Int32.TryParse(str, out ii) ? ii : barViewTop.Minimum - 1;
 				if(barViewTop.Minimum <= ii && ii <= barViewTop.Maximum)
 				{
 					barViewTop.Value = ii;
@@ -1858,7 +1860,7 @@ namespace Radar3D_Light
             String str = tbViewWidthText.Text;
 			if( 0 < str.Length)
 			{
-				ii = Convert.ToInt32(str);
+				ii = Int32.TryParse(str, out ii) ? ii : barViewWidth.Minimum - 1;
 				if(barViewWidth.Minimum <= ii && ii <= barViewWidth.Maximum)
 				{
 					barViewWidth.Value = ii;
@@ -1931,7 +1933,7 @@ namespace Radar3D_Light
 				// The display shift of 2 is undone before the range check. Only digits and
 				// backspace get through tbSensText_KeyPress, so typed values run 0 to 5. Negative
 				// settings come from the bar or the buttons.
-				ii = Convert.ToInt32(str) + 2;
+				ii = Int32.TryParse(str, out ii) ? ii + 2 : barSens.Minimum - 1;
 				if(barSens.Minimum <= ii && ii <= barSens.Maximum)
 				{
 					barSens.Value = ii;
@@ -2002,7 +2004,7 @@ namespace Radar3D_Light
             String str = tbCoreSizeText.Text;
 			if( 0 < str.Length)
 			{
-				ii = Convert.ToInt32(str);
+				ii = Int32.TryParse(str, out ii) ? ii : barCoreSize.Minimum - 1;
 				if(barCoreSize.Minimum <= ii && ii <= barCoreSize.Maximum)
 				{
 					barCoreSize.Value = ii;
@@ -2218,10 +2220,9 @@ namespace Radar3D_Light
             if( barViewWidth.Value + barViewTop.Value < maxdep )
 			{
 				barViewTop.Maximum = maxdep - barViewWidth.Value;
-				// Here the width maximum is one below what SetViewWidthMax gives. For example,
-				// depth 60, top 10 and width 20 give a top maximum of 40 and a width maximum of
-				// 49.
-				barViewWidth.Maximum = maxdep - barViewTop.Value - 1;
+				// For example, depth 60, top 10 and width 20 give a top maximum of 40 and a width
+				// maximum of 50.
+				barViewWidth.Maximum = maxdep - barViewTop.Value;
 			}
 			else
 			{
@@ -2369,6 +2370,10 @@ namespace Radar3D_Light
 						{
 							this.Text = "3D_MAKER200 Win  " + FileName;
 						}
+					}
+					else
+					{
+						cSetDataInfo.Dispose();
 					}
 				}
 			}
@@ -2728,6 +2733,7 @@ namespace Radar3D_Light
                 e.Graphics.DrawLine(redpen, xx, 0, xx, pb3DViewACursol.Height - 1);
                 yy = Convert.ToInt32((pb3DViewACursol.Height - 1) * (1d - curPosY));
                 e.Graphics.DrawLine(redpen, 0, yy, pb3DViewACursol.Width - 1, yy);
+                redpen.Dispose();
             }
 		}
 		private void DrawGrid(Graphics g,int ofsX, int ofsY)
@@ -2804,6 +2810,7 @@ namespace Radar3D_Light
 					j++;
 				} while(j < y);
 			}
+			p.Dispose();
 		}
 		private void DrawCoreMark(Graphics g,int ofsX, int ofsY)
 		{
@@ -2820,7 +2827,9 @@ namespace Radar3D_Light
             z = Convert.ToInt32(barCoreSize.Value * range);
             c = Color.White;
             w = z / 2;
-            g.FillEllipse(new SolidBrush(c), x - w + ofsX, y - w + ofsY, z, z);
+            SolidBrush cb = new SolidBrush(c);
+            g.FillEllipse(cb, x - w + ofsX, y - w + ofsY, z, z);
+            cb.Dispose();
 		}
 		/// <summary>
 		/// ２次元ビュー(x)カーソルの描画
@@ -2854,6 +2863,8 @@ namespace Radar3D_Light
                 bmppos2 = dep2 / tmpzoom;
                 xx = Convert.ToInt32(pb2DViewXCursol.Width * bmppos2);
                 e.Graphics.DrawLine(yellowpen, xx, 0, xx, pb2DViewXCursol.Height - 1);
+                redpen.Dispose();
+                yellowpen.Dispose();
             }
 		}
 		/// <summary>
@@ -2891,6 +2902,8 @@ namespace Radar3D_Light
                 bmppos2 = dep2 / tmpzoom;
                 xx = Convert.ToInt32(pb2DViewYCursol.Height * bmppos2);
                 e.Graphics.DrawLine(yellowpen, 0, xx, pb2DViewYCursol.Width - 1, xx);
+                redpen.Dispose();
+                yellowpen.Dispose();
             }
 		}
 		/// <summary>
@@ -2906,6 +2919,7 @@ namespace Radar3D_Light
 				redpen = new Pen(Color.Red);
 				yy = Convert.ToInt32((pbAModeCursol.Height - 1) * curPosZ);
 				e.Graphics.DrawLine(redpen,0,yy,pbAModeCursol.Width - 1,yy);
+				redpen.Dispose();
 			}
 		}
 		/// <summary>
@@ -2927,6 +2941,7 @@ namespace Radar3D_Light
 				e.Graphics.DrawLine(whitepen,xx,0,xx,pb3DViewBCursol.Height - 1);
 				yy = Convert.ToInt32((pb3DViewBCursol.Height - 1) * (1d - curPosY));
 				e.Graphics.DrawLine(whitepen,0,yy,pb3DViewBCursol.Width - 1,yy);
+				whitepen.Dispose();
 
 				if(MenuViewCoreMark.Checked)
 				{
@@ -3045,6 +3060,10 @@ namespace Radar3D_Light
                 DrawScaleZ(g, pb3DViewA.Width + pbScaleY.Width + 22, pb3DViewB.Height + pbColorBar.Height + 40);
                 // Clipboard.SetImage needs an STA thread, which the Windows Forms UI thread is.
                 Clipboard.SetImage(bmp);
+                // bmp stays undisposed: Mono's clipboard keeps it and reads it when asked.
+                g.Dispose();
+                f.Dispose();
+                b.Dispose();
                 MessageBox.Show(data3D.GetMessage("MsgClipEnd"), "3D_MAKER200 Win", MessageBoxButtons.OK);
             }
 		}
@@ -3188,6 +3207,7 @@ namespace Radar3D_Light
 				}
 				g.DrawLines(p, points);
 			}
+			p.Dispose();
 		}
 		#endregion
 		#region スケール描画
@@ -3396,8 +3416,10 @@ namespace Radar3D_Light
                 z = k;
                 // k/15 spans the colour scale from 0 to 1 inclusive.
                 zc = data3D.GetColor((float)(z / 15.0));
-                g.FillRectangle(new SolidBrush(zc),
+                SolidBrush zb = new SolidBrush(zc);
+                g.FillRectangle(zb,
                     Convert.ToInt32(z * w) + ofsX, ofsY, Convert.ToInt32(nusewidth), height);
+                zb.Dispose();
                 k++;
 
             } while (k < 16);
@@ -3451,6 +3473,7 @@ namespace Radar3D_Light
                     ztmp = (float)(pheight / (float)bmp.Height);
                 }
                 g.DrawImage(bmp, 50, 50, (float)((float)bmp.Width * ztmp), (float)((float)bmp.Height * ztmp));
+                bmp.Dispose();
 
                 // The report always fits on a single page.
                 e.HasMorePages = false;
@@ -3473,6 +3496,7 @@ namespace Radar3D_Light
 				{
 					Bitmap tobmp= MakePrintBMP();
 					tobmp.Save(saveDialog1.FileName,System.Drawing.Imaging.ImageFormat.Jpeg);
+					tobmp.Dispose();
 					MessageBox.Show(saveDialog1.FileName + "\r\n" + data3D.GetMessage("MsgJpegEnd"), "3D_MAKER200 Win", MessageBoxButtons.OK);
 				}
 			}
@@ -3639,6 +3663,12 @@ namespace Radar3D_Light
                 g.DrawString(data3D.GetMessage("CorePos"), f, b, 10, pt + 180);
                 g.DrawString("X : " + tbCursolX.Text + " cm , Y : " + tbCursolY.Text + " cm , SIZE : " + tbCoreSizeText.Text + " cm", f, b, 20, pt + 195);
             }
+            g.Dispose();
+            linepen.Dispose();
+            reppen.Dispose();
+            imgpen.Dispose();
+            f.Dispose();
+            b.Dispose();
             return bmp;
 		}
 		/// <summary>
@@ -4175,7 +4205,9 @@ namespace Radar3D_Light
 				float msz = (float)((double)barCoreSize.Value * zms);
 				double half = msz * 0.5;
 				// The core mark is white at alpha 192, so the image shows through it.
-				g.FillEllipse(new SolidBrush(Color.FromArgb(192, 255, 255, 255)), (float)(mx - half), (float)(my - half), msz, msz);
+				SolidBrush mb = new SolidBrush(Color.FromArgb(192, 255, 255, 255));
+				g.FillEllipse(mb, (float)(mx - half), (float)(my - half), msz, msz);
+				mb.Dispose();
 			}
 
 			// カラーバー
@@ -4188,7 +4220,9 @@ namespace Radar3D_Light
 			{
 				float z = kc;
 				Color zc = data3D.GetColor((float)(z / 15.0));
-				g.FillRectangle(new SolidBrush(zc), (float)((double)cw * z + 10 + 800), (float)bartop, cw + 1, 30);
+				SolidBrush zb = new SolidBrush(zc);
+				g.FillRectangle(zb, (float)((double)cw * z + 10 + 800), (float)bartop, cw + 1, 30);
+				zb.Dispose();
 				kc++;
 			} while (kc < 16);
 
@@ -4337,6 +4371,16 @@ namespace Radar3D_Light
 			}
 			g.DrawString(txt2, f2, b, 410, py);
 
+			g.Dispose();
+			b.Dispose();
+			f1.Dispose();
+			f2.Dispose();
+			f2s.Dispose();
+			f3s.Dispose();
+			zp.Dispose();
+			rp.Dispose();
+			ip.Dispose();
+			blp.Dispose();
 			return bit;
 		}
         /// <summary>
@@ -4403,6 +4447,12 @@ namespace Radar3D_Light
                 SizeF txtsize2 = g.MeasureString(txt1, f3);
                 g.DrawString(txt1, f3, v3, (float)((175 - txtsize2.Width) * 0.5 + x), (float)((double)view4mxdep + y));
             }
+            p3.Dispose();
+            f3.Dispose();
+            f3s.Dispose();
+            v1.Dispose();
+            v2.Dispose();
+            v3.Dispose();
         }
 		#endregion
 
@@ -4436,8 +4486,11 @@ namespace Radar3D_Light
 					return;
 				FileName = openFile1.FileName;
 				// param follows Save3DData's argument order: top, width, raw sensitivity bar
-				// (0..7), core size, reversal code, rotation code. The bars still carry the maxima
-				// from before this load, so the stored values must fit them.
+				// (0..7), core size, reversal code, rotation code. The depth bars' maxima are first
+				// fitted to the loaded depth and the stored window, as SetViewTopMax and
+				// SetViewWidthMax give them.
+				barViewTop.Maximum = data3D.GetMaxDepth() - param[1];
+				barViewWidth.Maximum = data3D.GetMaxDepth() - param[0];
 				barViewTop.Value = param[0];
 				barViewWidth.Value = param[1];
 				barSens.Value = param[2];
