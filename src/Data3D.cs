@@ -1151,68 +1151,81 @@ unsafe class Data3D
         int i;
         BinaryReader br = new BinaryReader(File.Open(filename, FileMode.Open));
 
-        // 測定日時
-        this.MjDate = br.ReadString();
-        // データタイプ
-        int tp = Convert.ToInt32(br.ReadByte());
-        this.Type = this.SetType(tp);
-        if (this.Type < 3)      // タイプ情報が2D-HS以下であれば
+        // A header cut short or broken in the file ends the read as a format error.
+        try
         {
-            MessageBox.Show(GetMessage("3DReadErr"), "3D_MAKER200 Win", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            // 測定日時
+            this.MjDate = br.ReadString();
+            // データタイプ
+            int tp = Convert.ToInt32(br.ReadByte());
+            this.Type = this.SetType(tp);
+            if (this.Type < 3)      // タイプ情報が2D-HS以下であれば
+            {
+                MessageBox.Show(GetMessage("3DReadErr"), "3D_MAKER200 Win", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                br.Close();
+                if (br != null) br.Dispose();
+                return -1;
+            }
+            // 垂直方向測線数
+            this.VCount = Convert.ToInt32(br.ReadByte());
+            // 水平方向測線数
+            this.HCount = Convert.ToInt32(br.ReadByte());
+            // 垂直、水平測線間隔
+            this.Pitch = Convert.ToInt32(br.ReadByte());
+            // 測線方向間引き量
+            this.IntervalX = Convert.ToInt32(br.ReadByte());
+            // 時間方向間引き量
+            this.IntervalZ = Convert.ToInt32(br.ReadByte());
+            // X方向サンプル数（水平測線間引き後）
+            this.XSize = Convert.ToInt32(br.ReadInt16());
+            // Y方向サンプル数（垂直測線間引き後）
+            this.YSize = Convert.ToInt32(br.ReadInt16());
+            // Z方向サンプル数（時間方向間引き後）
+            this.ZSize = Convert.ToInt32(br.ReadInt16());
+            // 表示領域　上端位置
+            view[0] = Convert.ToInt32(br.ReadByte());
+            // 表示領域　幅
+            view[1] = Convert.ToInt32(br.ReadByte());
+            // 最浅コンター表示感度
+            view[2] = Convert.ToInt32(br.ReadByte());
+            // 欠陥部RGB表示のしきい値
+            view[3] = Convert.ToInt32(br.ReadByte());
+            // フィルター固定値
+            this.Er = (float)Convert.ToInt16(br.ReadInt16()) / 10.0F;
+            // 現在位置（X座標）
+            cur[0] = Convert.ToSingle(br.ReadDouble());
+            // 現在位置（Y座標）
+            cur[1] = Convert.ToSingle(br.ReadDouble());
+            // 現在位置（Z座標）
+            cur[2] = Convert.ToSingle(br.ReadDouble());
+            // 補正処理モード
+            this.Mode = Convert.ToInt32(br.ReadByte());
+            // 左右反転
+            view[4] = Convert.ToInt32(br.ReadByte());
+            // 時計回り回転
+            view[5] = Convert.ToInt32(br.ReadByte());
+            // メモ情報
+            this.mCompany = "";
+            this.mUser = "";
+            this.mSite = "";
+            this.mRegion = "";
+            this.mDevice = "";
+
+            // Save3DData writes each memo as a string: a 7-bit encoded length, more than one byte
+            // from 128 bytes on, then the UTF-8 bytes.
+            mem[0] = br.ReadString();
+            mem[1] = br.ReadString();
+            mem[2] = br.ReadString();
+        }
+        catch (Exception)
+        {
+            MessageBox.Show(GetMessage("FileFormatError"), "3D_MAKER200 Win", MessageBoxButtons.OK, MessageBoxIcon.Error);
             br.Close();
             if (br != null) br.Dispose();
+            ClearData();
             return -1;
         }
-        // 垂直方向測線数
-        this.VCount = Convert.ToInt32(br.ReadByte());
-        // 水平方向測線数
-        this.HCount = Convert.ToInt32(br.ReadByte());
-        // 垂直、水平測線間隔
-        this.Pitch = Convert.ToInt32(br.ReadByte());
-        // 測線方向間引き量
-        this.IntervalX = Convert.ToInt32(br.ReadByte());
-        // 時間方向間引き量
-        this.IntervalZ = Convert.ToInt32(br.ReadByte());
-        // X方向サンプル数（水平測線間引き後）
-        this.XSize = Convert.ToInt32(br.ReadInt16());
-        // Y方向サンプル数（垂直測線間引き後）
-        this.YSize = Convert.ToInt32(br.ReadInt16());
-        // Z方向サンプル数（時間方向間引き後）
-        this.ZSize = Convert.ToInt32(br.ReadInt16());
-        // 表示領域　上端位置
-        view[0] = Convert.ToInt32(br.ReadByte());
-        // 表示領域　幅
-        view[1] = Convert.ToInt32(br.ReadByte());
-        // 最浅コンター表示感度
-        view[2] = Convert.ToInt32(br.ReadByte());
-        // 欠陥部RGB表示のしきい値
-        view[3] = Convert.ToInt32(br.ReadByte());
-        // フィルター固定値
-        this.Er = (float)Convert.ToInt16(br.ReadInt16()) / 10.0F;
-        // 現在位置（X座標）
-        cur[0] = Convert.ToSingle(br.ReadDouble());
-        // 現在位置（Y座標）
-        cur[1] = Convert.ToSingle(br.ReadDouble());
-        // 現在位置（Z座標）
-        cur[2] = Convert.ToSingle(br.ReadDouble());
-        // 補正処理モード
-        this.Mode = Convert.ToInt32(br.ReadByte());
-        // 左右反転
-        view[4] = Convert.ToInt32(br.ReadByte());
-        // 時計回り回転
-        view[5] = Convert.ToInt32(br.ReadByte());
-        // メモ情報
-        this.mCompany = "";
-        this.mUser = "";
-        this.mSite = "";
-        this.mRegion = "";
-        this.mDevice = "";
 
-        // Save3DData writes each memo as a string: a 7-bit encoded length, more than one byte
-        // from 128 bytes on, then the UTF-8 bytes.
-        mem[0] = br.ReadString();
-        mem[1] = br.ReadString();
-        mem[2] = br.ReadString();
         if (mem[2].Length > 0)
         {
             char[] separator = new char[] { ',' };

@@ -119,11 +119,12 @@ namespace Radar3D_Light.Tests
             foreign[good[0] + 1] = 1;
             File.WriteAllBytes(Path.Combine(dir, "foreign.r3d7"), foreign);
             File.WriteAllBytes(Path.Combine(dir, "short.r3d7"), good.Take(good.Length - 2).ToArray());
+            File.WriteAllBytes(Path.Combine(dir, "head.r3d7"), good.Take(20).ToArray());
             using (Answerer a = new Answerer())
             {
                 // File > read 3D data: each refused file shows its message and leaves the window
                 // without data, the bars as they were.
-                foreach (string name in new[] { "foreign.r3d7", "short.r3d7" })
+                foreach (string name in new[] { "foreign.r3d7", "short.r3d7", "head.r3d7" })
                 {
                     a.FilePath = Path.Combine(dir, name);
                     Ui.Click(form, "MenuRead3D_Click");
@@ -131,7 +132,7 @@ namespace Radar3D_Light.Tests
                     Assert.IsNull(Get<PictureBox>("pb3DViewA").Image);
                     Assert.AreEqual(new[] { 2, 15, 4, 7 }, new[] { Bar("barViewTop"), Bar("barViewWidth"), Bar("barSens"), Bar("barCoreSize") });
                 }
-                Assert.AreEqual(new[] { data.GetMessage("3DReadErr"), data.GetMessage("FileFormatError") }, a.Messages);
+                Assert.AreEqual(new[] { data.GetMessage("3DReadErr"), data.GetMessage("FileFormatError"), data.GetMessage("FileFormatError") }, a.Messages);
                 a.FilePath = Survey.R3d7;
                 Ui.Click(form, "MenuRead3D_Click");
             }
