@@ -1570,16 +1570,16 @@ unsafe class Data3D
 
     public void ReadSubtractData(string fileName, double line)
     {
-        byte[] abc;
+        byte[] fileData;
 
         FileStream fs = null;
-        abc = null;
+        fileData = null;
 
         try
         {
             fs = new FileStream(fileName, FileMode.Open);
-            abc = new byte[Convert.ToInt32(fs.Length)];
-            fs.Read(abc, 0, Convert.ToInt32(fs.Length));
+            fileData = new byte[Convert.ToInt32(fs.Length)];
+            fs.Read(fileData, 0, Convert.ToInt32(fs.Length));
         }
         catch (Exception ex)
         {
@@ -1595,7 +1595,7 @@ unsafe class Data3D
             }
         }
 
-        short dataType = (Int16)(abc[0x01] * 256 + abc[0x00]);
+        short dataType = (Int16)(fileData[0x01] * 256 + fileData[0x00]);
 
         if (dataType == -4)           // データタイプ(200)
         {
@@ -1623,7 +1623,7 @@ unsafe class Data3D
 
             for (int i = 0; i < SmplZ; i++)
             {
-                mSubtractWave[i] = (Int16)((Int16)(abc[subNo + i * 2 + 1] * 256 + abc[subNo + i * 2 + 0]) / 16);
+                mSubtractWave[i] = (Int16)((Int16)(fileData[subNo + i * 2 + 1] * 256 + fileData[subNo + i * 2 + 0]) / 16);
             }
         }
     }   // end of ReadSubtractData()
@@ -2174,8 +2174,8 @@ unsafe class Data3D
     private void DataComposit(int[] X, int[] Y, int[] outData)
     {
         int yy, xx, zz;
-        int Ypositive;
-        int Xpositive;
+        int Yposition;
+        int Xposition;
         for (yy = 0; yy < YSize; yy++)
         {
             for (xx = 0; xx < XSize; xx++)
@@ -2183,22 +2183,22 @@ unsafe class Data3D
                 int Xsum = 0;
                 int Xstatus = 0;
                 // 垂直方向データの位置（X方向は反転）
-                Xpositive = (YSize * (XSize - 1 - xx) + yy) * ZSize;
+                Xposition = (YSize * (XSize - 1 - xx) + yy) * ZSize;
                 for (zz = 0; zz < ZSize; zz++)
                 {
-                    Xsum = Math.Abs(X[Xpositive + zz]) + Xsum;
+                    Xsum = Math.Abs(X[Xposition + zz]) + Xsum;
                 }
                 if (Xsum > 0) Xstatus = 1;
 
                 int Ysum = 0;
                 int Ystatus = 0;
                 // 水平方向データの位置
-                Ypositive = (XSize * yy + xx) * ZSize;
+                Yposition = (XSize * yy + xx) * ZSize;
 
                 for (zz = 0; zz < ZSize; zz++)
                 {
                     // 欠損部判定
-                    Ysum = Math.Abs(Y[Ypositive + zz]) + Ysum;
+                    Ysum = Math.Abs(Y[Yposition + zz]) + Ysum;
                 }
                 if (Ysum > 0) Ystatus = 2;
 
@@ -2206,25 +2206,25 @@ unsafe class Data3D
                 {
                     for (zz = 0; zz < ZSize; zz++)
                     {
-                        if (Math.Abs(X[zz + Xpositive]) > Math.Abs(Y[zz + Ypositive]))
+                        if (Math.Abs(X[zz + Xposition]) > Math.Abs(Y[zz + Yposition]))
                         {
-                            outData[(YSize * zz + yy) * XSize + xx] = X[zz + Xpositive];
+                            outData[(YSize * zz + yy) * XSize + xx] = X[zz + Xposition];
                         }
                         else
                         {
-                            outData[(YSize * zz + yy) * XSize + xx] = Y[zz + Ypositive];
+                            outData[(YSize * zz + yy) * XSize + xx] = Y[zz + Yposition];
                         }
                     }
                 }
                 else if (Ystatus == 2)
                 {
                     for (zz = 0; zz < ZSize; zz++)
-                        outData[(YSize * zz + yy) * XSize + xx] = Y[zz + Ypositive];
+                        outData[(YSize * zz + yy) * XSize + xx] = Y[zz + Yposition];
                 }
                 else if (Xstatus == 1)
                 {
                     for (zz = 0; zz < ZSize; zz++)
-                        outData[(YSize * zz + yy) * XSize + xx] = X[zz + Xpositive];
+                        outData[(YSize * zz + yy) * XSize + xx] = X[zz + Xposition];
                 }
             }
         }
@@ -2475,16 +2475,16 @@ unsafe class Data3D
 
     private int[] ReadHSData(string fileName)
     {
-        byte[] abc;
+        byte[] fileData;
 
         FileStream fs = null;
-        abc = null;
+        fileData = null;
 
         try
         {
             fs = new FileStream(fileName, FileMode.Open);
-            abc = new byte[Convert.ToInt32(fs.Length)];
-            fs.Read(abc, 0, Convert.ToInt32(fs.Length));
+            fileData = new byte[Convert.ToInt32(fs.Length)];
+            fs.Read(fileData, 0, Convert.ToInt32(fs.Length));
         }
         catch (Exception ex)
         {
@@ -2516,8 +2516,8 @@ unsafe class Data3D
             // ファイルフォーマットチェック
             for (int k = 2; k - 2 < 20; k++)
             {
-                if (abc[k - 2] == 'N' && abc[k - 1] == 'J' && abc[k] == 'J' &&
-                    abc[k + 1] == '-' && abc[k + 2] == '1' && abc[k + 3] == '0' && abc[k + 4] == '5')
+                if (fileData[k - 2] == 'N' && fileData[k - 1] == 'J' && fileData[k] == 'J' &&
+                    fileData[k + 1] == '-' && fileData[k + 2] == '1' && fileData[k + 3] == '0' && fileData[k + 4] == '5')
                 {
                     JJfile = (this.Type == 3) ? 3 : 0;
                     this.Type = JJfile;
@@ -2535,7 +2535,7 @@ unsafe class Data3D
 
         int Mk = SmplZ;
         int[]
-            fs_data = changeFormat(abc, format);
+            fs_data = changeFormat(fileData, format);
 
         int sam_zp = fs_data.Length / Mk - SFCount;
 
@@ -2586,16 +2586,16 @@ unsafe class Data3D
 
     private int[] ReadHS200Data(string fileName)
     {
-        byte[] abc;
+        byte[] fileData;
 
         FileStream fs = null;
-        abc = null;
+        fileData = null;
 
         try
         {
             fs = new FileStream(fileName, FileMode.Open);
-            abc = new byte[Convert.ToInt32(fs.Length)];
-            fs.Read(abc, 0, Convert.ToInt32(fs.Length));
+            fileData = new byte[Convert.ToInt32(fs.Length)];
+            fs.Read(fileData, 0, Convert.ToInt32(fs.Length));
         }
         catch (Exception ex)
         {
@@ -2611,7 +2611,7 @@ unsafe class Data3D
             }
         }
 
-        short dataType = (Int16)(abc[0x01] * 256 + abc[0x00]);
+        short dataType = (Int16)(fileData[0x01] * 256 + fileData[0x00]);
 
         if (dataType == -4)           // データタイプ(200)
         {
@@ -2632,7 +2632,7 @@ unsafe class Data3D
             return null;
         }
 
-        int traceNum = abc[0x69] * 256 + abc[0x68];
+        int traceNum = fileData[0x69] * 256 + fileData[0x68];
         if (6000 < traceNum)
         {
             traceNum = 6000;
@@ -2647,7 +2647,7 @@ unsafe class Data3D
             int pos = j * 3074 + 13832;
             for (i = 0; i < SmplZ; i++)
             {
-                short d = (Int16)((Int16)(abc[pos + i * 2 + 1] * 256 + abc[pos + i * 2]) / 16);
+                short d = (Int16)((Int16)(fileData[pos + i * 2 + 1] * 256 + fileData[pos + i * 2]) / 16);
                 waveData[index + i] = Convert.ToInt32((double)(d - mSubtractWave[i]) * STC_A[i]);
             }
         }
@@ -2862,15 +2862,15 @@ unsafe class Data3D
 
     private float[] SetStcTable(int type)
     {
-        string resourseFile = "";
+        string resourceFile = "";
         float[] buf = null;
 
-        resourseFile = Application.ExecutablePath;
-        resourseFile = resourseFile.Substring(0, resourseFile.LastIndexOf(Path.DirectorySeparatorChar)) + "\\STCTable\\";
+        resourceFile = Application.ExecutablePath;
+        resourceFile = resourceFile.Substring(0, resourceFile.LastIndexOf(Path.DirectorySeparatorChar)) + "\\STCTable\\";
 
         if (type != 4) return null;
 
-        resourseFile += "200.dat";
+        resourceFile += "200.dat";
 
         int size = SmplZ;
         buf = new float[size];
@@ -2880,7 +2880,7 @@ unsafe class Data3D
         {
             try
             {
-                br = new BinaryReader(File.Open(resourseFile, FileMode.Open));
+                br = new BinaryReader(File.Open(resourceFile, FileMode.Open));
 
                 for (int i = 0; i < size; i++)
                 {
@@ -3582,7 +3582,7 @@ unsafe class Data3D
         sw.Close();
     }   // end of WriteCSVFile
 
-    public void DecelopReadSTC(int len)
+    public void DevelopReadSTC(int len)
     {
         float[] temp2, temp;
         int i, pos;
@@ -3626,14 +3626,13 @@ unsafe class Data3D
             }
 
             pos = 0;
-            int temp7D = temp2.Length;
-            if (pos < temp7D)
+            if (pos < temp2.Length)
             {
                 d = temp2[pos];
                 while (d > 1)
                 {
                     pos++;
-                    if (pos >= temp7D) break;
+                    if (pos >= temp2.Length) break;
                     d = temp2[pos];
                 }
             }
@@ -3654,14 +3653,13 @@ unsafe class Data3D
             }
 
             pos = 0;
-            int temp6D = temp2.Length;
-            if (0 < temp6D)
+            if (0 < temp2.Length)
             {
                 d = temp2[pos];
                 while (d > 1)
                 {
                     pos++;
-                    if (pos >= temp6D) break;
+                    if (pos >= temp2.Length) break;
                     d = temp2[pos];
                 }
             }
@@ -3680,21 +3678,20 @@ unsafe class Data3D
 
         BinaryWriter bw = new BinaryWriter(File.Open(sfDlg.FileName, FileMode.Create));
 
-        int acd8 = 0;
-        int tempCE = temp2.Length;
-        if (0 < tempCE)
+        int n = 0;
+        if (0 < temp2.Length)
         {
             do
             {
-                bw.Write(temp2[acd8]);
-                acd8++;
-            } while (acd8 < tempCE);
+                bw.Write(temp2[n]);
+                n++;
+            } while (n < temp2.Length);
         }
 
         bw.Close();
-    }   // end of DecelopReadSTC()
+    }   // end of DevelopReadSTC()
 
-    public void DecelopReadSTC2(int len)
+    public void DevelopReadSTC2(int len)
     {
         int i;
         OpenFileDialog ofDlg = new OpenFileDialog();
@@ -3721,6 +3718,6 @@ unsafe class Data3D
         }
 
         br.Close();
-    }   // end of DecelopReadSTC2()
+    }   // end of DevelopReadSTC2()
 
 }   // end of class Data3D

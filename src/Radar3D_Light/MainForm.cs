@@ -4849,21 +4849,21 @@ namespace Radar3D_Light
 
         private void readSTCToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			data3D.DecelopReadSTC(1024);
-            data3D.DecelopReadSTC(512);
-            data3D.DecelopReadSTC(143);
+			data3D.DevelopReadSTC(1024);
+            data3D.DevelopReadSTC(512);
+            data3D.DevelopReadSTC(143);
         }
 
         private void readSTC2ToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			data3D.DecelopReadSTC2(512);
-            data3D.DecelopReadSTC2(512);
-            data3D.DecelopReadSTC2(143);
+			data3D.DevelopReadSTC2(512);
+            data3D.DevelopReadSTC2(512);
+            data3D.DevelopReadSTC2(143);
         }
 
         private void sTCToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			data3D.DecelopReadSTC(1024);
+			data3D.DevelopReadSTC(1024);
 		}
 
         private void OnTimer(object obj, ElapsedEventArgs args)
