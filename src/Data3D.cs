@@ -131,14 +131,13 @@ unsafe class Data3D
 
     public float GetVpH()
     {
-        int temp = this.XSize;
         if (this.XSize == 0)
         {
             return 1;
         }
         else
         {
-            return (float)this.YSize / (float)temp;
+            return (float)this.YSize / this.XSize;
         }
     }   // end of GetVpH()
 
@@ -307,7 +306,6 @@ unsafe class Data3D
             // マイグレーション格納場所をクリア
             if (this.MigData != null)
             {
-                MigData = null;
                 MigData = null;
             }
 
@@ -480,7 +478,6 @@ unsafe class Data3D
             if (this.MigData != null)
             {
                 MigData = null;
-                MigData = null;
             }
 
             this.MigData = new int[CompData.Length];
@@ -647,7 +644,7 @@ unsafe class Data3D
                 {
                     for (k = 0; k < jP; k++)
                     {
-                        buf = Convert.ToInt32((float)((float)MigData[(YSize * k + iSP) * XSize + tracesNo] / (float)STC_A[(IntervalZ + 1) * k]));
+                        buf = Convert.ToInt32((float)MigData[(YSize * k + iSP) * XSize + tracesNo] / STC_A[(IntervalZ + 1) * k]);
                         R = Convert.ToInt32((float)buf * Sens * 0.5) + 128;
 
                         if (R > 255) R = 255;
@@ -664,7 +661,7 @@ unsafe class Data3D
                 {
                     for (k = 0; k < jP; k++)
                     {
-                        buf = Convert.ToInt32((float)((float)CompData[(YSize * k + iSP) * XSize + tracesNo] / (float)STC_A[(IntervalZ + 1) * k]));
+                        buf = Convert.ToInt32((float)CompData[(YSize * k + iSP) * XSize + tracesNo] / STC_A[(IntervalZ + 1) * k]);
                         R = Convert.ToInt32((float)buf * Sens * 0.5) + 128;
 
                         if (R > 255) R = 255;
@@ -740,8 +737,8 @@ unsafe class Data3D
                 {
                     for (k = (kP - 1), iSP = 0; iSP < kP; k--, iSP++)
                     {
-                        buf = Convert.ToInt32((float)((float)MigData[(YSize * iP + tracesNo) * XSize + iSP]
-                            / (float)STC_A[(IntervalZ + 1) * iP]));
+                        buf = Convert.ToInt32((float)MigData[(YSize * iP + tracesNo) * XSize + iSP]
+                            / STC_A[(IntervalZ + 1) * iP]);
                         R = Convert.ToInt32((float)buf * Sens * 0.5) + 128;
 
                         if (R > 255) R = 255;
@@ -758,7 +755,7 @@ unsafe class Data3D
                 {
                     for (k = (kP - 1), iSP = 0; iSP < kP; k--, iSP++)
                     {
-                        buf = Convert.ToInt32((float)((float)CompData[(YSize * iP + tracesNo) * XSize + iSP] / (float)STC_A[(IntervalZ + 1) * iP]));
+                        buf = Convert.ToInt32((float)CompData[(YSize * iP + tracesNo) * XSize + iSP] / STC_A[(IntervalZ + 1) * iP]);
                         R = Convert.ToInt32((float)buf * Sens * 0.5) + 128;
 
                         if (R > 255) R = 255;
@@ -800,20 +797,18 @@ unsafe class Data3D
                     BS = 0;
                     if (Ms < Me)
                     {
-                        int xsize = XSize;
-                        int ysize = YSize;
-                        int tempA = ysize * xsize;
-                        int tempB = (ysize * Ms + k) * xsize + j;
+                        int sliceSize = YSize * XSize;
+                        int index = (YSize * Ms + k) * XSize + j;
                         for (int i = Me - Ms; i > 0; i--)        // 深さ方向(浅い方から深い方へ)
                         {
                             if (mig)
-                                R = MigData[tempB];
+                                R = MigData[index];
                             else
-                                R = CompData[tempB];
+                                R = CompData[index];
                             if (R > BS)
                                 BS = R;
 
-                            tempB += tempA;
+                            index += sliceSize;
                         }
                     }
 
@@ -1157,7 +1152,7 @@ unsafe class Data3D
             // 測定日時
             this.MjDate = br.ReadString();
             // データタイプ
-            int tp = Convert.ToInt32(br.ReadByte());
+            int tp = br.ReadByte();
             this.Type = this.SetType(tp);
             if (this.Type < 3)      // タイプ情報が2D-HS以下であれば
             {
@@ -1167,31 +1162,31 @@ unsafe class Data3D
                 return -1;
             }
             // 垂直方向測線数
-            this.VCount = Convert.ToInt32(br.ReadByte());
+            this.VCount = br.ReadByte();
             // 水平方向測線数
-            this.HCount = Convert.ToInt32(br.ReadByte());
+            this.HCount = br.ReadByte();
             // 垂直、水平測線間隔
-            this.Pitch = Convert.ToInt32(br.ReadByte());
+            this.Pitch = br.ReadByte();
             // 測線方向間引き量
-            this.IntervalX = Convert.ToInt32(br.ReadByte());
+            this.IntervalX = br.ReadByte();
             // 時間方向間引き量
-            this.IntervalZ = Convert.ToInt32(br.ReadByte());
+            this.IntervalZ = br.ReadByte();
             // X方向サンプル数（水平測線間引き後）
-            this.XSize = Convert.ToInt32(br.ReadInt16());
+            this.XSize = br.ReadInt16();
             // Y方向サンプル数（垂直測線間引き後）
-            this.YSize = Convert.ToInt32(br.ReadInt16());
+            this.YSize = br.ReadInt16();
             // Z方向サンプル数（時間方向間引き後）
-            this.ZSize = Convert.ToInt32(br.ReadInt16());
+            this.ZSize = br.ReadInt16();
             // 表示領域　上端位置
-            view[0] = Convert.ToInt32(br.ReadByte());
+            view[0] = br.ReadByte();
             // 表示領域　幅
-            view[1] = Convert.ToInt32(br.ReadByte());
+            view[1] = br.ReadByte();
             // 最浅コンター表示感度
-            view[2] = Convert.ToInt32(br.ReadByte());
+            view[2] = br.ReadByte();
             // 欠陥部RGB表示のしきい値
-            view[3] = Convert.ToInt32(br.ReadByte());
+            view[3] = br.ReadByte();
             // フィルター固定値
-            this.Er = (float)Convert.ToInt16(br.ReadInt16()) / 10.0F;
+            this.Er = br.ReadInt16() / 10.0F;
             // 現在位置（X座標）
             cur[0] = Convert.ToSingle(br.ReadDouble());
             // 現在位置（Y座標）
@@ -1199,11 +1194,11 @@ unsafe class Data3D
             // 現在位置（Z座標）
             cur[2] = Convert.ToSingle(br.ReadDouble());
             // 補正処理モード
-            this.Mode = Convert.ToInt32(br.ReadByte());
+            this.Mode = br.ReadByte();
             // 左右反転
-            view[4] = Convert.ToInt32(br.ReadByte());
+            view[4] = br.ReadByte();
             // 時計回り回転
-            view[5] = Convert.ToInt32(br.ReadByte());
+            view[5] = br.ReadByte();
             // メモ情報
             this.mCompany = "";
             this.mUser = "";
@@ -1275,7 +1270,7 @@ unsafe class Data3D
         this.CompData = new int[CD_Size];
         for (i = 0; i < CD_Size; i++)
         {
-            this.CompData[i] = Convert.ToInt32(br.ReadInt16());
+            this.CompData[i] = br.ReadInt16();
             this.CompData[i] >>= 2;
         }
 
@@ -1866,11 +1861,9 @@ unsafe class Data3D
                     if (TV[i] != null)
                     {
                         TV[i] = null;
-                        TV[i] = null;
                     }
                     if (V[i] != null)
                     {
-                        V[i] = null;
                         V[i] = null;
                     }
                 }
@@ -1883,11 +1876,9 @@ unsafe class Data3D
                     if (TH[i] != null)
                     {
                         TH[i] = null;
-                        TH[i] = null;
                     }
                     if (H[i] != null)
                     {
-                        H[i] = null;
                         H[i] = null;
                     }
                 }
@@ -2132,11 +2123,9 @@ unsafe class Data3D
                     if (TV[i] != null)
                     {
                         TV[i] = null;
-                        TV[i] = null;
                     }
                     if (V[i] != null)
                     {
-                        V[i] = null;
                         V[i] = null;
                     }
                 }
@@ -2148,11 +2137,9 @@ unsafe class Data3D
                     if (TH[i] != null)
                     {
                         TH[i] = null;
-                        TH[i] = null;
                     }
                     if (H[i] != null)
                     {
-                        H[i] = null;
                         H[i] = null;
                     }
                 }
@@ -2236,9 +2223,9 @@ unsafe class Data3D
         for (yy = 0, yIndex2 = 0; yy < xSize; yy++, yIndex2 = yIndex2 + ySize)
         {
 
-            float w = (float)(((IntervalX + 1) * yy) * this.DX) / pitch;       // 注目点の座標[m]
+            float w = (((IntervalX + 1) * yy) * this.DX) / pitch;       // 注目点の座標[m]
             int W1 = (int)w;                        // (float)w 以下の最大の整数値
-            float w2 = (float)w - (float)W1;        // w の小数点以下の端数
+            float w2 = w - W1;        // w の小数点以下の端数
 
             if (w2 < 1e-06f)
             {   // ちょうど測線上の位置
@@ -2450,7 +2437,7 @@ unsafe class Data3D
 
                 int tempC = Convert.ToInt32((float)max2 * 0.9);
                 min = ave - tempC;
-                max = Convert.ToInt32(tempC) + ave;
+                max = tempC + ave;
             }
 
             if (VCount > 0)
@@ -2549,7 +2536,7 @@ unsafe class Data3D
 
             for (i = 0; i < SmplZ; i++)
             {
-                sam[sam_index + i] = Convert.ToInt32((float)STC_A[i] * (fs_data[sam_index2 + i] - fs_data[i]));
+                sam[sam_index + i] = Convert.ToInt32(STC_A[i] * (fs_data[sam_index2 + i] - fs_data[i]));
             }
         }
 
@@ -2841,8 +2828,7 @@ unsafe class Data3D
             this.STC_A = null;
         }
 
-        float[] bufS = SetStcTable(type);
-        this.STC_A = bufS;
+        this.STC_A = SetStcTable(type);
 
         if (this.STC_A == null)
         {
@@ -2854,8 +2840,7 @@ unsafe class Data3D
             this.DepthTable = null;
         }
 
-        int[,] depBuf = SetDepthTable(type);
-        this.DepthTable = depBuf;
+        this.DepthTable = SetDepthTable(type);
 
         return ((this.DepthTable != null) ? type : 0);
     }   // end of SetType()
@@ -2968,7 +2953,7 @@ unsafe class Data3D
 
                 for (int j = 0; j < size; j++)
                 {
-                    buf[i, j] = Convert.ToInt32(br.ReadInt16());
+                    buf[i, j] = br.ReadInt16();
                 }
             }
             catch (IOException ex)
@@ -3065,29 +3050,29 @@ unsafe class Data3D
         byte[] flag;
         int[] num = new int[4];
 
-        int temp2 = ZSize * YSize * XSize;
-        flag = new byte[temp2];
+        int size = ZSize * YSize * XSize;
+        flag = new byte[size];
 
         max = 0;
         min = 0;
 
-        for (int i = 0; i < temp2; i++)
+        for (int i = 0; i < size; i++)
         {
-            int temp2A = input[i];
-            if (max < temp2A)
+            int value = input[i];
+            if (max < value)
             {
-                max = temp2A;
+                max = value;
             }
-            if (min > temp2A)
+            if (min > value)
             {
-                min = temp2A;
+                min = value;
             }
         }
 
         max = (int)((float)max * 0.1);
         min = (int)((float)min * 0.1);
 
-        for (int i = 0; i < temp2; i++)
+        for (int i = 0; i < size; i++)
         {
             flag[i] = 0;
             if (input[i] > max) flag[i] = 1;
@@ -3248,8 +3233,7 @@ unsafe class Data3D
         // データの最大、最小値を求める
         if (0 < tmpdata.Length)
         {
-            int tempA = tmpdata.Length;
-            for (int index = 0; index < tempA; index++)
+            for (int index = 0; index < tmpdata.Length; index++)
             {
                 ar = tmpdata[index];
                 if (ar > max)
@@ -3640,7 +3624,7 @@ unsafe class Data3D
             d = (float)(0.5 / (float)pos);
             for (i = 0; i < pos; i++)
             {
-                temp2[i] = (float)((float)i * d + 0.5);
+                temp2[i] = (float)(i * d + 0.5);
             }
 
         }
@@ -3664,10 +3648,10 @@ unsafe class Data3D
                 }
             }
 
-            d = (float)(0.5F / (float)pos);
+            d = 0.5F / pos;
             for (i = 0; i < pos; i++)
             {
-                temp2[i] = (float)((float)i * d + 0.5F);
+                temp2[i] = i * d + 0.5F;
             }
 
         }
