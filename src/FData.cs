@@ -5,7 +5,7 @@ using System.Windows.Forms;
 unsafe partial class FData : IDisposable
 {
     /// <summary>
-    /// Matches ErChk's signature, so a check can run asynchronously and be collected in result.
+    /// Matches ErChk's signature, so a check can run asynchronously and be collected in ErChkCompleted.
     /// </summary>
     public delegate int Method(float Er, float MX, float MT, byte[] chktable);
 
@@ -126,7 +126,7 @@ unsafe partial class FData : IDisposable
     /// <summary>
     /// Builds the padded volume and writes its forward transform to fftr/ffti, laid out as
     /// y*(FXSize*FZSize) + z*FXSize + x. Input slice zShift+z goes to padded slice z. The data is
-    /// centred in X by x_right = (FXSize-XSize)/2 and in Y by x_left = (FYSize-YSize)/2, so XSize
+    /// centred in X by xOffset = (FXSize-XSize)/2 and in Y by yOffset = (FYSize-YSize)/2, so XSize
     /// 100 gives an offset of 14. The copy does not write padded slices from ZSize-zShift up.
     /// Returns 0, or -1 when a buffer cannot be allocated.
     /// </summary>
@@ -140,100 +140,86 @@ unsafe partial class FData : IDisposable
             i = (float*)Module1.calloc((uint)FFTSIZE, 4);
             if (r != null && i != null)
             {
-                int fxsize;
-                int y_top;
-                int y_right;
-                int x_left;
-                int x_right;
-                int ysize;
-                int k1;
-                int k2;
-                int k3;
-                int wr;
-                int ein;
-                int blr;
-                int m;
-                int n;
-                int R;
-                int f;
-                int k4;
-                int i1;
-                int e;
-                int c;
-                int k6;
-                int k5;
+                int xOffset;
+                int yOffset;
+                int sliceSize;
+                int sliceStart;
+                int zRow;
+                int rowStart;
+                int planeStart;
+                int dstRow;
+                int srcRow;
+                int dst;
+                int src;
+                int x;
+                int y;
+                int z;
 
-                fxsize = FXSize;
-                y_top = XSize;
-                x_right = (fxsize - y_top) / 2;
-                k2 = YSize;
-                x_left = (FYSize - k2) / 2;
-                k4 = y_top * k2;
+                xOffset = (FXSize - XSize) / 2;
+                yOffset = (FYSize - YSize) / 2;
+                sliceSize = XSize * YSize;
 
-                for (k1 = zShift; k1 < ZSize; k1++)
+                for (z = zShift; z < ZSize; z++)
                 {
-                    f = (k1 - zShift) * FXSize;
-                    R = k1 * k4;
-                    for (m = 0; m < YSize; m++)
+                    zRow = (z - zShift) * FXSize;
+                    sliceStart = z * sliceSize;
+                    for (y = 0; y < YSize; y++)
                     {
-                        ein = (m + x_left) * (fxsize * FZSize) + f;
-                        y_top = XSize;
-                        blr = y_top * m + R;
-                        for (wr = 0; wr < y_top; wr++)
+                        dstRow = (y + yOffset) * (FXSize * FZSize) + zRow;
+                        srcRow = XSize * y + sliceStart;
+                        for (x = 0; x < XSize; x++)
                         {
-                            ysize = wr + ein + x_right;
-                            r[ysize] = (float)input[wr + blr];
-                            i[ysize] = 0.0f;
+                            dst = x + dstRow + xOffset;
+                            r[dst] = (float)input[x + srcRow];
+                            i[dst] = 0.0f;
                         }
                     }
                 }
                 // Y padding comes first, only for data columns and over every slice. Rows before
-                // x_left repeat row x_left, and rows after the data repeat the last data row.
-                for (wr = x_right; wr < XSize + x_right; wr++)
+                // yOffset repeat row yOffset, and rows after the data repeat the last data row.
+                for (x = xOffset; x < XSize + xOffset; x++)
                 {
-                    for (k1 = 0; k1 < FZSize; k1++)
+                    for (z = 0; z < FZSize; z++)
                     {
-                        i1 = FXSize * k1;
-                        for (n = 0; n < x_left; n++)
+                        rowStart = FXSize * z;
+                        for (y = 0; y < yOffset; y++)
                         {
-                            y_right = n * (fxsize * FZSize) + i1 + wr;
-                            r[y_right] = r[x_left * (fxsize * FZSize) + i1 + wr];
-                            i[y_right] = 0.0f;
+                            dst = y * (FXSize * FZSize) + rowStart + x;
+                            r[dst] = r[yOffset * (FXSize * FZSize) + rowStart + x];
+                            i[dst] = 0.0f;
                         }
-                        y_top = YSize;
-                        int yright = y_top + x_left;
-                        while (yright < FYSize)
+                        int yAfter = YSize + yOffset;
+                        while (yAfter < FYSize)
                         {
-                            ysize = yright * (fxsize * FZSize) + i1 + wr;
-                            k3 = (x_left + y_top - 1) * (fxsize * FZSize) + i1 + wr;
-                            r[ysize] = r[k3];
-                            i[ysize] = 0.0f;
-                            yright++;
+                            dst = yAfter * (FXSize * FZSize) + rowStart + x;
+                            src = (yOffset + YSize - 1) * (FXSize * FZSize) + rowStart + x;
+                            r[dst] = r[src];
+                            i[dst] = 0.0f;
+                            yAfter++;
                         }
                     }
                 }
                 // X padding runs after the Y padding and over every row, so corner cells copy from
-                // rows already replicated. Columns before x_right repeat column x_right, and those
-                // after the data repeat column x_right+XSize-1.
-                for (k5 = 0; k5 < FYSize; k5++)
+                // rows already replicated. Columns before xOffset repeat column xOffset, and those
+                // after the data repeat column xOffset+XSize-1.
+                for (y = 0; y < FYSize; y++)
                 {
-                    k4 = k5 * (fxsize * FZSize);
-                    for (k1 = 0; k1 < FZSize; k1++)
+                    planeStart = y * (FXSize * FZSize);
+                    for (z = 0; z < FZSize; z++)
                     {
-                        k2 = FXSize * k1;
-                        for (k6 = 0; k6 < x_right; k6++)
+                        rowStart = FXSize * z;
+                        for (x = 0; x < xOffset; x++)
                         {
-                            c = k2 + k4 + k6;
-                            r[c] = r[k2 + k4 + x_right];
-                            i[c] = 0.0f;
+                            dst = rowStart + planeStart + x;
+                            r[dst] = r[rowStart + planeStart + xOffset];
+                            i[dst] = 0.0f;
                         }
-                        y_top = XSize;
-                        for (wr = y_top + x_right; wr < FXSize; wr++)
+                        for (x = XSize + xOffset; x < FXSize; x++)
                         {
-                            e = k4 + k2 + wr;
-                            blr = y_top + k4 + k2 + x_right - 1;
-                            r[e] = r[blr];
-                            i[e] = 0.0f;
+                            dst = planeStart + rowStart + x;
+                            src = XSize + planeStart + rowStart + xOffset - 1;
+                            r[dst] = r[src];
+                            i[dst] = 0.0f;
                         }
                     }
                 }
@@ -322,7 +308,7 @@ unsafe partial class FData : IDisposable
     }
     /// <summary>
     /// Runs ErChk on copies of the spectra through the Method delegate, keeping the window
-    /// responsive until result has stored its value, and returns ErResult(). Returns 0 when the
+    /// responsive until ErChkCompleted has stored its value, and returns ErResult(). Returns 0 when the
     /// copies cannot be allocated.
     /// </summary>
     public int StartErChk2(float* fftr, float* ffti, int[] input, float Er, float MX, float MT, byte[] chktable)
@@ -331,15 +317,15 @@ unsafe partial class FData : IDisposable
         FFTI = (float*)Module1.calloc((uint)FXYZSize, 4);
         if (FFTR == null || FFTI == null)
         {
-            du();
+            FreeBuffers();
             return 0;
         }
         Buffer.MemoryCopy(fftr, FFTR, (long)FXYZSize * 4, (long)FXYZSize * 4);
         Buffer.MemoryCopy(ffti, FFTI, (long)FXYZSize * 4, (long)FXYZSize * 4);
         INPUT = input;
         Method method = new Method(ErChk);
-        method.BeginInvoke(Er, MX, MT, chktable, new AsyncCallback(result), method);
-        // result clears INPUT last, after it has stored the return value.
+        method.BeginInvoke(Er, MX, MT, chktable, new AsyncCallback(ErChkCompleted), method);
+        // ErChkCompleted clears INPUT last, after it has stored the return value.
         while (INPUT != null)
         {
             Application.DoEvents();
@@ -361,20 +347,20 @@ unsafe partial class FData : IDisposable
         int[] result;
         int cmp_p, cmp_n;
         int maxP, maxN;
-        int x, y, z;
-        int[] dimension;
+        int x, y, size;
+        int[] input;
 
         float* r = FFTR;
         float* i = FFTI;
-        dimension = INPUT;
-        z = ZSize * YSize * XSize;
-        result = new int[z];
+        input = INPUT;
+        size = ZSize * YSize * XSize;
+        result = new int[size];
         if (0 > Migration(r, i, result, Er, MX, MT))
             return -1;
         int n;
-        for (maxN = maxP = n = 0; n < z; ++n)
+        for (maxN = maxP = n = 0; n < size; ++n)
         {
-            int data = dimension[n];
+            int data = input[n];
             if (1 == data)
             {
                 int fp = Math.Abs(result[n] - 1);
@@ -403,7 +389,7 @@ unsafe partial class FData : IDisposable
                     {
                         // For cells marked 1 only an excess of result over INPUT counts; for cells
                         // marked 2 only a shortfall counts.
-                        cmp_p = result[pos] - dimension[pos];
+                        cmp_p = result[pos] - input[pos];
                         if (cmp_p > maxP)
                         {
                             sum += cmp_p;
@@ -412,7 +398,7 @@ unsafe partial class FData : IDisposable
                     }
                     else if (2 == chktable[pos])
                     {
-                        cmp_n = dimension[pos] - result[pos];
+                        cmp_n = input[pos] - result[pos];
                         if (cmp_n > maxN)
                         {
                             sum += cmp_n;
@@ -434,94 +420,92 @@ unsafe partial class FData : IDisposable
     {
         int n = 0;
         int n2 = 0;
-        int n3 = 0;
-        float f = 0f;
-        float f2 = 0f;
-        int n4 = YSize * XSize;
-        int n5 = n4 * zsize;
-        int n6 = 0;
+        int count = 0;
+        float sumSquares = 0f;
+        float totalSquares = 0f;
+        int sliceSize = YSize * XSize;
+        int size = sliceSize * zsize;
+        int slice = 0;
 
-        float[] arr = new float[zsize];
+        float[] level = new float[zsize];
         float[] avg = new float[zsize];
         for (int loop3 = 0; loop3 < zsize; loop3++)
         {
-            f = 0f;
+            sumSquares = 0f;
             int cnt = 0;
-            for (int y2 = 0; y2 < YSize; y2++)
+            for (int y = 0; y < YSize; y++)
             {
-                int n7 = y2 * XSize + n6 * n4;
-                for (int x1 = 0; x1 < XSize; x1++)
+                int rowStart = y * XSize + slice * sliceSize;
+                for (int x = 0; x < XSize; x++)
                 {
-                    int n8 = n7 + x1;
+                    int index = rowStart + x;
                     {
-                        if ((int)Math.Abs(data[n8]) <= 0)
+                        if (Math.Abs(data[index]) <= 0)
                             continue;
-                        float num2 = Convert.ToSingle(Math.Pow(Convert.ToDouble(data[n8]), (double)2.0));
-                        float num3 = num2 + f;
-                        f = num3;
+                        sumSquares = Convert.ToSingle(Math.Pow(Convert.ToDouble(data[index]), 2.0)) + sumSquares;
                         ++cnt;
                     }
                 }
             }
             if (0 < cnt)
             {
-                arr[n6] = Convert.ToSingle(Math.Log10((double)(f / cnt)) * 10.0);
+                level[slice] = Convert.ToSingle(Math.Log10((double)(sumSquares / cnt)) * 10.0);
             }
             else
             {
-                arr[n6] = -100f;
+                level[slice] = -100f;
             }
-            ++n6;
+            ++slice;
         }
-        // Moving average of slice levels over n6-span to n6+span, clipped to the volume, with n3
-        // counting the slices in the window. span must not exceed zsize, since the first loop
-        // reads arr[0] to arr[span-1].
-        float num4 = 0f;
-        n3 = 0;
-        while (n3 < span)
+        // Moving average of slice levels over slice-span to slice+span, clipped to the volume, with
+        // count holding the number of slices in the window. span must not exceed zsize, since the
+        // first loop reads level[0] to level[span-1].
+        float sum = 0f;
+        count = 0;
+        while (count < span)
         {
-            num4 = arr[n3] + num4;
-            ++n3;
+            sum = level[count] + sum;
+            ++count;
         }
-        n6 = 0;
-        while (n6 < zsize)
+        slice = 0;
+        while (slice < zsize)
         {
-            int num5 = n6 - span;
-            if (span + n6 < zsize)
+            int first = slice - span;
+            if (span + slice < zsize)
             {
-                num4 = arr[span + n6] + num4;
-                ++n3;
+                sum = level[span + slice] + sum;
+                ++count;
             }
-            if (num5 > 0)
+            if (first > 0)
             {
-                num4 -= arr[num5 - 1];
-                --n3;
+                sum -= level[first - 1];
+                --count;
             }
-            avg[n6] = num4 / Convert.ToSingle(n3);
-            ++n6;
+            avg[slice] = sum / Convert.ToSingle(count);
+            ++slice;
         }
         // Gain 10^((30-avg)/20) moves each slice towards 30 dB and is capped at 10: avg 10 dB
         // gives 10, and avg 50 dB gives 0.1. Types 3 and 4 apply the same gain and differ only in
         // visiting order. Any other Type skips this step.
         if (3 == Type)
         {
-            for (n6 = 0; n6 < zsize; ++n6)
+            for (slice = 0; slice < zsize; ++slice)
             {
-                float num6 = Convert.ToSingle(Math.Pow((double)10, ((double)avg[n6] - (double)30) / (-20.0)));
-                if (10f < num6)
+                float gain = Convert.ToSingle(Math.Pow((double)10, ((double)avg[slice] - (double)30) / (-20.0)));
+                if (10f < gain)
                 {
-                    num6 = 10f;
+                    gain = 10f;
                 }
-                for (int y2 = 0; y2 < YSize; y2++)
+                for (int y = 0; y < YSize; y++)
                 {
-                    int n9 = XSize * y2 + n6 * n4;
-                    for (int x1 = 0; x1 < XSize; x1++)
+                    int rowStart = XSize * y + slice * sliceSize;
+                    for (int x = 0; x < XSize; x++)
                     {
-                        int num7 = n9 + x1;
+                        int index = rowStart + x;
                         {
                             // Convert.ToInt32 rounds to nearest with ties to even, unlike the
                             // floor in ReFormat.
-                            data[num7] = Convert.ToInt32((float)data[num7] * num6);
+                            data[index] = Convert.ToInt32((float)data[index] * gain);
                         }
                     }
                 }
@@ -529,21 +513,21 @@ unsafe partial class FData : IDisposable
         }
         if (4 == Type)
         {
-            for (n6 = 0; n6 < zsize; ++n6)
+            for (slice = 0; slice < zsize; ++slice)
             {
-                float num6 = Convert.ToSingle(Math.Pow((double)10, ((double)avg[n6] - (double)30) / (-20.0)));
-                if (10f < num6)
+                float gain = Convert.ToSingle(Math.Pow((double)10, ((double)avg[slice] - (double)30) / (-20.0)));
+                if (10f < gain)
                 {
-                    num6 = 10f;
+                    gain = 10f;
                 }
-                for (int x1 = 0; x1 < XSize; ++x1)
+                for (int x = 0; x < XSize; ++x)
                 {
-                    int n8 = x1 + n6 * n4;
-                    for (int y2 = 0; y2 < YSize; y2++)
+                    int columnStart = x + slice * sliceSize;
+                    for (int y = 0; y < YSize; y++)
                     {
-                        int num7 = n8 + XSize * y2;
+                        int index = columnStart + XSize * y;
                         {
-                            data[num7] = Convert.ToInt32((float)data[num7] * num6);
+                            data[index] = Convert.ToInt32((float)data[index] * gain);
                         }
                     }
                 }
@@ -552,24 +536,22 @@ unsafe partial class FData : IDisposable
         // Scales the whole volume, zeros included, to an RMS of 32, so RMS 8 gives a factor of 4.
         // The slice levels above skip zeros, but this step does not.
         n2 = 0;
-        while (n2 < n5)
+        while (n2 < size)
         {
-            float num8 = Convert.ToSingle(Math.Pow(Convert.ToDouble(data[n2]), (double)2.0));
-            float num9 = num8 + f2;
-            f2 = num9;
+            totalSquares = Convert.ToSingle(Math.Pow(Convert.ToDouble(data[n2]), 2.0)) + totalSquares;
             ++n2;
         }
-        if (f2 > 0f)
+        if (totalSquares > 0f)
         {
-            float num6 = Convert.ToSingle((double)32 / Math.Sqrt((double)(f2 / (float)n5)));
-            for (n = 0; n < n5; ++n)
+            float gain = Convert.ToSingle((double)32 / Math.Sqrt((double)(totalSquares / (float)size)));
+            for (n = 0; n < size; ++n)
             {
-                data[n] = Convert.ToInt32((float)data[n] * num6);
+                data[n] = Convert.ToInt32((float)data[n] * gain);
             }
         }
         else
         {
-            for (n = 0; n < n5; ++n)
+            for (n = 0; n < size; ++n)
             {
                 data[n] = 0;
             }
@@ -594,7 +576,7 @@ unsafe partial class FData : IDisposable
     /// delegate. It stores the return value, then frees FFTR and FFTI only after EndInvoke has
     /// returned.
     /// </summary>
-    public void result(IAsyncResult ar)
+    public void ErChkCompleted(IAsyncResult ar)
     {
         Method method = (Method)ar.AsyncState;
         ErChkResult = method.EndInvoke(ar);
@@ -614,7 +596,7 @@ unsafe partial class FData : IDisposable
             INPUT = null;
     }
     /// <summary>
-    /// Returns 0 until result has run.
+    /// Returns 0 until ErChkCompleted has run.
     /// </summary>
     public int ErResult() { return ErChkResult; }
     /// <summary>
@@ -641,7 +623,7 @@ unsafe partial class FData : IDisposable
             }
         }
     }
-    private void du()
+    private void FreeBuffers()
     {
         try
         {
@@ -674,7 +656,6 @@ unsafe partial class FData : IDisposable
         {
             if (null != INPUT)
             {
-                INPUT = null;
                 INPUT = null;
             }
         }
@@ -1015,30 +996,26 @@ unsafe partial class FData : IDisposable
     private void ReFormat(int[] data, float* input)
     {
         float* inptr;
-        int xsize = XSize, ysize = YSize;
-        int inpxsize = FXSize, inpzsize = FZSize;
-        int zFData, riD, xD, x_left, x_right;
-        int xysize;
+        int zRow, sliceStart, rowStart, yOffset, xOffset;
+        int sliceSize;
         int z, y, x;
-        float index;
         int zDataSize;
         zDataSize = ZSize - zShift;
-        xysize = xsize * ysize;
-        x_right = (inpxsize - xsize) / 2;
-        x_left = (FYSize - ysize) / 2;
+        sliceSize = XSize * YSize;
+        xOffset = (FXSize - XSize) / 2;
+        yOffset = (FYSize - YSize) / 2;
         for (z = 0; z < zDataSize; z++)
         {
-            riD = (zShift + z) * xysize;
-            zFData = FXSize * z;
-            for (y = 0; y < ysize; y++)
+            sliceStart = (zShift + z) * sliceSize;
+            zRow = FXSize * z;
+            for (y = 0; y < YSize; y++)
             {
-                xD = xsize * y + riD;
-                inptr = input + (y + x_left) * inpzsize * inpxsize
-                    + zFData + x_right;
-                for (x = 0; x < xsize; x++)
+                rowStart = XSize * y + sliceStart;
+                inptr = input + (y + yOffset) * FZSize * FXSize
+                    + zRow + xOffset;
+                for (x = 0; x < XSize; x++)
                 {
-                    index = Convert.ToSingle(Math.Floor((double)(*inptr)));
-                    data[x + xD] = (int)(Convert.ToDouble(index));
+                    data[x + rowStart] = (int)Math.Floor(*inptr);
                     inptr++;
                 }
             }
@@ -1052,7 +1029,7 @@ unsafe partial class FData : IDisposable
     {
         if(Disposing)
         {            
-            du();
+            FreeBuffers();
         }
     }
 
