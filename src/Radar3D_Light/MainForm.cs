@@ -1543,13 +1543,11 @@ namespace Radar3D_Light
 			// SetViewWidthMax reads barViewTop.Value.
 			barViewTop.Minimum = 0;
 			SetViewTopMax();
-			int z = barViewTop.Value;
-			tbViewTopText.Text = z.ToString();
+			tbViewTopText.Text = barViewTop.Value.ToString();
 
 			barViewWidth.Minimum = 1;
 			SetViewWidthMax();
-			int y = barViewWidth.Value;
-			tbViewWidthText.Text = y.ToString();
+			tbViewWidthText.Text = barViewWidth.Value.ToString();
 
 			barSens.Minimum = 0;
 			barSens.Maximum = 7;
@@ -1560,8 +1558,7 @@ namespace Radar3D_Light
 
 			barCoreSize.Minimum = 1;
 			barCoreSize.Maximum = 25;
-			int x = barCoreSize.Value;
-			tbCoreSizeText.Text = x.ToString();
+			tbCoreSizeText.Text = barCoreSize.Value.ToString();
 
 			// The permittivity range is replaced last. Setting Minimum and Maximum also clamps
 			// Value into the new range.
@@ -1717,8 +1714,7 @@ namespace Radar3D_Light
 			{
 				barViewTop.Value = 0;
 			}
-			int z = barViewTop.Value;
-			tbViewTopText.Text = z.ToString();
+			tbViewTopText.Text = barViewTop.Value.ToString();
 			SetViewWidthMax();
 			SetCurPos();
 		}
@@ -1733,8 +1729,7 @@ namespace Radar3D_Light
 			if( barViewTop.Value > barViewTop.Minimum)
 			{
 				barViewTop.Value = barViewTop.Value -1;
-				int z = barViewTop.Value;
-				tbViewTopText.Text = z.ToString();
+				tbViewTopText.Text = barViewTop.Value.ToString();
 				SetViewWidthMax();
 				SetCurPos();
 			}
@@ -1748,8 +1743,7 @@ namespace Radar3D_Light
 			if( barViewTop.Value < barViewTop.Maximum)
 			{
 				barViewTop.Value = barViewTop.Value + 1;
-				int z = barViewTop.Value;
-				tbViewTopText.Text = z.ToString();
+				tbViewTopText.Text = barViewTop.Value.ToString();
 				SetViewWidthMax();
 				SetCurPos();
 			}
@@ -1791,10 +1785,9 @@ namespace Radar3D_Light
 				}
 				else
 				{
-					int z = barViewTop.Value;
 					// Writing Text here raises TextChanged again. That second pass sees an
 					// in-range value and leaves the bar unchanged.
-					tbViewTopText.Text = z.ToString();
+					tbViewTopText.Text = barViewTop.Value.ToString();
 				}
 			}
 		}
@@ -1804,8 +1797,7 @@ namespace Radar3D_Light
 		/// </summary>
 		private void barViewWidth_Scroll(object sender, System.EventArgs e)
 		{
-			int z = barViewWidth.Value;
-			tbViewWidthText.Text = z.ToString();
+			tbViewWidthText.Text = barViewWidth.Value.ToString();
 			SetViewTopMax();
 			SetCurPos();
 		}
@@ -1817,8 +1809,7 @@ namespace Radar3D_Light
 			if( barViewWidth.Value > barViewWidth.Minimum)
 			{
 				barViewWidth.Value = barViewWidth.Value -1;
-				int z = barViewWidth.Value;
-				tbViewWidthText.Text = z.ToString();
+				tbViewWidthText.Text = barViewWidth.Value.ToString();
 				SetViewTopMax();
 				SetCurPos();
 			}
@@ -1831,8 +1822,7 @@ namespace Radar3D_Light
 			if( barViewWidth.Value < barViewWidth.Maximum)
 			{
 				barViewWidth.Value = barViewWidth.Value + 1;
-				int z = barViewWidth.Value;
-				tbViewWidthText.Text = z.ToString();
+				tbViewWidthText.Text = barViewWidth.Value.ToString();
 				SetViewTopMax();
 				SetCurPos();
 			}
@@ -1869,8 +1859,7 @@ namespace Radar3D_Light
 				}
 				else
 				{
-					int z = barViewWidth.Value;
-					tbViewWidthText.Text = z.ToString();
+					tbViewWidthText.Text = barViewWidth.Value.ToString();
 				}
 			}
 		}
@@ -1951,8 +1940,7 @@ namespace Radar3D_Light
 		/// </summary>
 		private void barCoreSize_Scroll(object sender, System.EventArgs e)
 		{
-			int z = barCoreSize.Value;
-			tbCoreSizeText.Text = z.ToString();
+			tbCoreSizeText.Text = barCoreSize.Value.ToString();
 			SetCurPos();
 		}
 		/// <summary>
@@ -1963,8 +1951,7 @@ namespace Radar3D_Light
 			if( barCoreSize.Value > barCoreSize.Minimum)
 			{
 				barCoreSize.Value = barCoreSize.Value -1;
-				int z = barCoreSize.Value;
-				tbCoreSizeText.Text = z.ToString();
+				tbCoreSizeText.Text = barCoreSize.Value.ToString();
 				SetCurPos();
 			}
 		}
@@ -1976,8 +1963,7 @@ namespace Radar3D_Light
 			if( barCoreSize.Value < barCoreSize.Maximum)
 			{
 				barCoreSize.Value = barCoreSize.Value + 1;
-				int z = barCoreSize.Value;
-				tbCoreSizeText.Text = z.ToString();
+				tbCoreSizeText.Text = barCoreSize.Value.ToString();
 				SetCurPos();
 			}
 		}
@@ -2012,8 +1998,7 @@ namespace Radar3D_Light
 				}
 				else
 				{
-					int z = barCoreSize.Value;
-					tbCoreSizeText.Text = z.ToString();
+					tbCoreSizeText.Text = barCoreSize.Value.ToString();
 				}
 			}
 		}
@@ -2248,15 +2233,11 @@ namespace Radar3D_Light
 					barViewTop.Maximum = maxdep - barViewWidth.Value;
 				}
 			}
-			int zz = barViewTop.Value;
-			tbViewTopText.Text = zz.ToString();
-			zz = barViewWidth.Value;
-			tbViewWidthText.Text = zz.ToString();
+			tbViewTopText.Text = barViewTop.Value.ToString();
+			tbViewWidthText.Text = barViewWidth.Value.ToString();
 			SetCurPos();
 
-            Color vv;
-            vv = Color.Black;
-            this.tbErText.ForeColor = vv;
+            this.tbErText.ForeColor = Color.Black;
 		}
 
 		#endregion
@@ -2276,8 +2257,7 @@ namespace Radar3D_Light
 				{
 					FileName = openFile1.FileName;
 					SetDataInfo cSetDataInfo = new SetDataInfo();
-                    Data3D d3d = data3D;
-					cSetDataInfo.SetParam(d3d.GetVCount(),d3d.GetHCount(),d3d.GetPitch());
+					cSetDataInfo.SetParam(data3D.GetVCount(),data3D.GetHCount(),data3D.GetPitch());
 					// The dialog is prefilled with the current counts and pitch. Cancel leaves the
 					// loaded data untouched.
 					if (cSetDataInfo.ShowDialog() != DialogResult.Cancel)
@@ -2304,12 +2284,11 @@ namespace Radar3D_Light
 						pbAMode.Refresh();
 						this.Text = "3D_MAKER200 Win";
 						data3D.SetMode(cSetDataInfo.Mode2);
-                        Data3D data4d = data3D;
-                        data4d.mSubtractFile = subfile;
-						data4d.mSubtractLine = subline;
+                        data3D.mSubtractFile = subfile;
+						data3D.mSubtractLine = subline;
 						// Every value needed from the dialog, including Mode2, has been copied out
 						// above before it is disposed.
-						if (cSetDataInfo != null) {((IDisposable)cSetDataInfo).Dispose();}
+						if (cSetDataInfo != null) {cSetDataInfo.Dispose();}
 						// groupVersion is hidden and the designer checks Ver.8, so Read2D is used
 						// unless Ver.7 is checked. With neither checked, the ver7 reader is used.
 						if (radioButtonVer7.Checked)
@@ -2331,16 +2310,15 @@ namespace Radar3D_Light
                         barEr.Value = 80;
 						barEr.Minimum = Convert.ToInt32(data3D.GetErMin() * 10);
 						barEr.Maximum = Convert.ToInt32(data3D.GetErMax() * 10);
-                        Data3D data6d = data3D;
                         // A permittivity of 0 after the read keeps the bar position the user had
                         // before loading.
-                        if (data6d.GetEr() == 0)
+                        if (data3D.GetEr() == 0)
 						{
 							barEr.Value = etmp;
 						}
 						else
 						{
-							barEr.Value = Convert.ToInt32(data6d.GetEr() * 10);
+							barEr.Value = Convert.ToInt32(data3D.GetEr() * 10);
 							tbErText.Text = String.Format("{0:0.0}", data3D.GetEr());	//小数点第２位以下を表示しない
 						}
 						barViewTop.Value = 0;
@@ -2537,15 +2515,14 @@ namespace Radar3D_Light
 			pb2DViewYCursol.Refresh();
 			pbAModeCursol.Refresh();
 
-			Boolean mig = (Boolean)this.MenuView2DMig.Checked;
+			Boolean mig = this.MenuView2DMig.Checked;
 			if( data3D.HasData() )
 			{
 				pbAMode.Refresh();
-                Data3D d3d2 = data3D;
                 // Both plan images cover the depth window from the top value to top + width.
-                Bitmap togbmp1 = data3D.GetViewA(barViewTop.Value, barViewWidth.Value + barViewTop.Value, barSens.Value, mig);
-                Bitmap bmp4 = d3d2.GetViewB(barViewTop.Value, barViewWidth.Value + barViewTop.Value, barSens.Value, MenuViewCoreMark.Checked, mig);
-				Bitmap bmp2,bmp3;
+                Bitmap bmpA = data3D.GetViewA(barViewTop.Value, barViewWidth.Value + barViewTop.Value, barSens.Value, mig);
+                Bitmap bmpB = data3D.GetViewB(barViewTop.Value, barViewWidth.Value + barViewTop.Value, barSens.Value, MenuViewCoreMark.Checked, mig);
+				Bitmap bmpY,bmpX;
 				// RotateFlip turns and mirrors each bitmap in place. Each section is taken at the
 				// cursor coordinate that runs along its panel after the turn. Under a 90° rotation
 				// the right-hand panel shows a Y slice and the lower panel an X slice. Where the
@@ -2555,31 +2532,31 @@ namespace Radar3D_Light
 				{
 					if( MenuViewReverseX.Checked )
 					{
-						togbmp1.RotateFlip(RotateFlipType.Rotate90FlipX);
-						bmp4.RotateFlip(RotateFlipType.Rotate90FlipX);
-						bmp3 = data3D.GetYSlice((float)curPosX,barSens.Value,mig);
-						bmp3.RotateFlip(RotateFlipType.Rotate90FlipX);
-						bmp2 = data3D.GetXSlice((float)curPosY,barSens.Value,mig);
-						bmp2.RotateFlip(RotateFlipType.Rotate90FlipX);
+						bmpA.RotateFlip(RotateFlipType.Rotate90FlipX);
+						bmpB.RotateFlip(RotateFlipType.Rotate90FlipX);
+						bmpX = data3D.GetYSlice((float)curPosX,barSens.Value,mig);
+						bmpX.RotateFlip(RotateFlipType.Rotate90FlipX);
+						bmpY = data3D.GetXSlice((float)curPosY,barSens.Value,mig);
+						bmpY.RotateFlip(RotateFlipType.Rotate90FlipX);
 					}
 					else
 						if( MenuViewReverseY.Checked )
 						{
-							togbmp1.RotateFlip(RotateFlipType.Rotate270FlipX);
-							bmp4.RotateFlip(RotateFlipType.Rotate270FlipX);
-							bmp3 = data3D.GetYSlice((float)(1-curPosX),barSens.Value,mig);
-							bmp3.RotateFlip(RotateFlipType.Rotate270FlipNone);
-							bmp2 = data3D.GetXSlice((float)(1-curPosY),barSens.Value,mig);
-							bmp2.RotateFlip(RotateFlipType.Rotate90FlipNone);
+							bmpA.RotateFlip(RotateFlipType.Rotate270FlipX);
+							bmpB.RotateFlip(RotateFlipType.Rotate270FlipX);
+							bmpX = data3D.GetYSlice((float)(1-curPosX),barSens.Value,mig);
+							bmpX.RotateFlip(RotateFlipType.Rotate270FlipNone);
+							bmpY = data3D.GetXSlice((float)(1-curPosY),barSens.Value,mig);
+							bmpY.RotateFlip(RotateFlipType.Rotate90FlipNone);
 						}
 						else
 						{
-							togbmp1.RotateFlip(RotateFlipType.Rotate90FlipNone);
-							bmp4.RotateFlip(RotateFlipType.Rotate90FlipNone);
-							bmp3 = data3D.GetYSlice((float)(1-curPosX),barSens.Value,mig);
-							bmp3.RotateFlip(RotateFlipType.Rotate90FlipX);
-							bmp2 = data3D.GetXSlice((float)curPosY,barSens.Value,mig);
-							bmp2.RotateFlip(RotateFlipType.Rotate90FlipNone);
+							bmpA.RotateFlip(RotateFlipType.Rotate90FlipNone);
+							bmpB.RotateFlip(RotateFlipType.Rotate90FlipNone);
+							bmpX = data3D.GetYSlice((float)(1-curPosX),barSens.Value,mig);
+							bmpX.RotateFlip(RotateFlipType.Rotate90FlipX);
+							bmpY = data3D.GetXSlice((float)curPosY,barSens.Value,mig);
+							bmpY.RotateFlip(RotateFlipType.Rotate90FlipNone);
 						}
 				}
 				else
@@ -2587,31 +2564,31 @@ namespace Radar3D_Light
 					{
 						if( MenuViewReverseX.Checked )
 						{
-							togbmp1.RotateFlip(RotateFlipType.Rotate270FlipX);
-							bmp4.RotateFlip(RotateFlipType.Rotate270FlipX);
-							bmp3 = data3D.GetYSlice((float)(1-curPosX),barSens.Value,mig);
-							bmp3.RotateFlip(RotateFlipType.Rotate270FlipNone);
-							bmp2 = data3D.GetXSlice((float)(1-curPosY),barSens.Value,mig);
-							bmp2.RotateFlip(RotateFlipType.Rotate90FlipNone);
+							bmpA.RotateFlip(RotateFlipType.Rotate270FlipX);
+							bmpB.RotateFlip(RotateFlipType.Rotate270FlipX);
+							bmpX = data3D.GetYSlice((float)(1-curPosX),barSens.Value,mig);
+							bmpX.RotateFlip(RotateFlipType.Rotate270FlipNone);
+							bmpY = data3D.GetXSlice((float)(1-curPosY),barSens.Value,mig);
+							bmpY.RotateFlip(RotateFlipType.Rotate90FlipNone);
 						}
 						else
 							if( MenuViewReverseY.Checked )
 							{
-								togbmp1.RotateFlip(RotateFlipType.Rotate90FlipX);
-								bmp4.RotateFlip(RotateFlipType.Rotate90FlipX);
-								bmp3 = data3D.GetYSlice((float)(curPosX),barSens.Value,mig);
-								bmp3.RotateFlip(RotateFlipType.Rotate90FlipX);
-								bmp2 = data3D.GetXSlice((float)(curPosY),barSens.Value,mig);
-								bmp2.RotateFlip(RotateFlipType.Rotate90FlipX);
+								bmpA.RotateFlip(RotateFlipType.Rotate90FlipX);
+								bmpB.RotateFlip(RotateFlipType.Rotate90FlipX);
+								bmpX = data3D.GetYSlice((float)(curPosX),barSens.Value,mig);
+								bmpX.RotateFlip(RotateFlipType.Rotate90FlipX);
+								bmpY = data3D.GetXSlice((float)(curPosY),barSens.Value,mig);
+								bmpY.RotateFlip(RotateFlipType.Rotate90FlipX);
 							}
 							else
 							{
-								togbmp1.RotateFlip(RotateFlipType.Rotate270FlipNone);
-								bmp4.RotateFlip(RotateFlipType.Rotate270FlipNone);
-								bmp3 = data3D.GetYSlice((float)(curPosX),barSens.Value,mig);
-								bmp3.RotateFlip(RotateFlipType.Rotate270FlipNone);
-								bmp2 = data3D.GetXSlice((float)(1-curPosY),barSens.Value,mig);
-								bmp2.RotateFlip(RotateFlipType.Rotate90FlipX);
+								bmpA.RotateFlip(RotateFlipType.Rotate270FlipNone);
+								bmpB.RotateFlip(RotateFlipType.Rotate270FlipNone);
+								bmpX = data3D.GetYSlice((float)(curPosX),barSens.Value,mig);
+								bmpX.RotateFlip(RotateFlipType.Rotate270FlipNone);
+								bmpY = data3D.GetXSlice((float)(1-curPosY),barSens.Value,mig);
+								bmpY.RotateFlip(RotateFlipType.Rotate90FlipX);
 							}
 					}
 					else
@@ -2619,64 +2596,64 @@ namespace Radar3D_Light
 						{
 							if( MenuViewReverseX.Checked )
 							{
-								togbmp1.RotateFlip(RotateFlipType.Rotate180FlipX);
-								bmp4.RotateFlip(RotateFlipType.Rotate180FlipX);
-								bmp3 = data3D.GetXSlice((float)curPosX,barSens.Value,mig);
-								bmp3.RotateFlip(RotateFlipType.Rotate180FlipX);
-								bmp2 = data3D.GetYSlice((float)(1-curPosY),barSens.Value,mig);
+								bmpA.RotateFlip(RotateFlipType.Rotate180FlipX);
+								bmpB.RotateFlip(RotateFlipType.Rotate180FlipX);
+								bmpX = data3D.GetXSlice((float)curPosX,barSens.Value,mig);
+								bmpX.RotateFlip(RotateFlipType.Rotate180FlipX);
+								bmpY = data3D.GetYSlice((float)(1-curPosY),barSens.Value,mig);
 							}
 							else
 								if( MenuViewReverseY.Checked )
 								{
-									togbmp1.RotateFlip(RotateFlipType.RotateNoneFlipX);
-									bmp4.RotateFlip(RotateFlipType.RotateNoneFlipX);
-									bmp3 = data3D.GetXSlice((float)(1-curPosX),barSens.Value,mig);
-									bmp2 = data3D.GetYSlice((float)(curPosY),barSens.Value,mig);
-									bmp2.RotateFlip(RotateFlipType.RotateNoneFlipX);
+									bmpA.RotateFlip(RotateFlipType.RotateNoneFlipX);
+									bmpB.RotateFlip(RotateFlipType.RotateNoneFlipX);
+									bmpX = data3D.GetXSlice((float)(1-curPosX),barSens.Value,mig);
+									bmpY = data3D.GetYSlice((float)(curPosY),barSens.Value,mig);
+									bmpY.RotateFlip(RotateFlipType.RotateNoneFlipX);
 								}
 								else
 								{
-									togbmp1.RotateFlip(RotateFlipType.Rotate180FlipNone);
-									bmp4.RotateFlip(RotateFlipType.Rotate180FlipNone);
-									bmp3 = data3D.GetXSlice((float)(1-curPosX),barSens.Value,mig);
-									bmp3.RotateFlip(RotateFlipType.Rotate180FlipX);
-									bmp2 = data3D.GetYSlice((float)(1-curPosY),barSens.Value,mig);
-									bmp2.RotateFlip(RotateFlipType.RotateNoneFlipX);
+									bmpA.RotateFlip(RotateFlipType.Rotate180FlipNone);
+									bmpB.RotateFlip(RotateFlipType.Rotate180FlipNone);
+									bmpX = data3D.GetXSlice((float)(1-curPosX),barSens.Value,mig);
+									bmpX.RotateFlip(RotateFlipType.Rotate180FlipX);
+									bmpY = data3D.GetYSlice((float)(1-curPosY),barSens.Value,mig);
+									bmpY.RotateFlip(RotateFlipType.RotateNoneFlipX);
 								}
 						}
 						else
 						{
 							if( MenuViewReverseX.Checked )
 							{
-								togbmp1.RotateFlip(RotateFlipType.RotateNoneFlipX);
-								bmp4.RotateFlip(RotateFlipType.RotateNoneFlipX);
-								bmp3 = data3D.GetXSlice((float)(1-curPosX),barSens.Value,mig);
-								bmp2 = data3D.GetYSlice((float)(curPosY),barSens.Value,mig);
-								bmp2.RotateFlip(RotateFlipType.RotateNoneFlipX);
+								bmpA.RotateFlip(RotateFlipType.RotateNoneFlipX);
+								bmpB.RotateFlip(RotateFlipType.RotateNoneFlipX);
+								bmpX = data3D.GetXSlice((float)(1-curPosX),barSens.Value,mig);
+								bmpY = data3D.GetYSlice((float)(curPosY),barSens.Value,mig);
+								bmpY.RotateFlip(RotateFlipType.RotateNoneFlipX);
 							}
 							else
 								if( MenuViewReverseY.Checked )
 								{
-									togbmp1.RotateFlip(RotateFlipType.Rotate180FlipX);
-									bmp4.RotateFlip(RotateFlipType.Rotate180FlipX);
-									bmp3 = data3D.GetXSlice((float)curPosX,barSens.Value,mig);
-									bmp3.RotateFlip(RotateFlipType.Rotate180FlipX);
-									bmp2 = data3D.GetYSlice((float)(1-curPosY),barSens.Value,mig);
+									bmpA.RotateFlip(RotateFlipType.Rotate180FlipX);
+									bmpB.RotateFlip(RotateFlipType.Rotate180FlipX);
+									bmpX = data3D.GetXSlice((float)curPosX,barSens.Value,mig);
+									bmpX.RotateFlip(RotateFlipType.Rotate180FlipX);
+									bmpY = data3D.GetYSlice((float)(1-curPosY),barSens.Value,mig);
 								}
 								else
 								{
-									bmp3 = data3D.GetXSlice((float)curPosX,barSens.Value,mig);
-									bmp2 = data3D.GetYSlice((float)curPosY,barSens.Value,mig);
+									bmpX = data3D.GetXSlice((float)curPosX,barSens.Value,mig);
+									bmpY = data3D.GetYSlice((float)curPosY,barSens.Value,mig);
 								}
 						}
 
-				pb3DViewA.Image = togbmp1;
+				pb3DViewA.Image = bmpA;
 				pb3DViewA.Refresh();
-				pb3DViewB.Image = bmp4;
+				pb3DViewB.Image = bmpB;
 				pb3DViewB.Refresh();
-				pb2DViewX.Image = bmp3;
+				pb2DViewX.Image = bmpX;
 				pb2DViewX.Refresh();
-				pb2DViewY.Image = bmp2;
+				pb2DViewY.Image = bmpY;
 				pb2DViewY.Refresh();
 
 				pbScaleY.Refresh();
@@ -2687,31 +2664,31 @@ namespace Radar3D_Light
 				// already hold the new ones, so no box is left showing a disposed image.
 				if (bmpALast != null)
 				{
-					((IDisposable)bmpALast).Dispose();
+					bmpALast.Dispose();
 					bmpALast = null;
 				}
 				if (bmpBLast != null)
 				{
-					((IDisposable)bmpBLast).Dispose();
+					bmpBLast.Dispose();
 					bmpBLast = null;
 				}
 				if (bmpXLast != null)
 				{
-					((IDisposable)bmpXLast).Dispose();
+					bmpXLast.Dispose();
 					bmpXLast = null;
 				}
 				if (bmpYLast != null)
 				{
-					((IDisposable)bmpYLast).Dispose();
+					bmpYLast.Dispose();
 					bmpYLast = null;
 				}
 
 				// These four fields own the bitmaps now on screen. They are disposed at the start
 				// of the next rebuild.
-				bmpALast = togbmp1;
-				bmpBLast = bmp4;
-				bmpXLast  = bmp3;
-				bmpYLast = bmp2;
+				bmpALast = bmpA;
+				bmpBLast = bmpB;
+				bmpXLast  = bmpX;
+				bmpYLast = bmpY;
 			}
 		}
 		/// <summary>
@@ -3188,13 +3165,11 @@ namespace Radar3D_Light
 				}
 				
 
-				migrate = (bool)this.MenuView2DMig.Checked;
-				int mypbAModeClientSizewd = pbAMode.ClientSize.Width;
-				int mypbAModeClientSizeht = pbAMode.ClientSize.Height;
+				migrate = this.MenuView2DMig.Checked;
 
                 // GetAMode returns points scaled to the client size. Offsets are added only for
                 // exports, and they change the returned array in place.
-                points = data3D.GetAMode((float)tmpposx, (float)tmpposy, mypbAModeClientSizewd, mypbAModeClientSizeht, barSens.Value, migrate);
+                points = data3D.GetAMode((float)tmpposx, (float)tmpposy, pbAMode.ClientSize.Width, pbAMode.ClientSize.Height, barSens.Value, migrate);
 				if( ofsX > 0 ){
 					k = 0;
 					if(0<points.Length){
@@ -3269,20 +3244,20 @@ namespace Radar3D_Light
                 // 21 px short of the right end because X runs right to left; 100 cm over 308 px
                 // gives a tick every 30.8 px.
                 klen = k / 10;
-				int zako;
-				zako = 0;
+				int tick;
+				tick = 0;
 				if( 0 <= klen){
 					p = 0;
 					do{
 						if(p<=k){
-							x = pbScaleX.Width - 21 - (zako * 10 * zms) + ofsX;
+							x = pbScaleX.Width - 21 - (tick * 10 * zms) + ofsX;
 							y = ofsY;
 							g.DrawLine(zeroline,x,y,x,y+10);
 							g.DrawString(p.ToString(),scale,scalebrush,x-2,y+11);
 						}
-						zako++;
+						tick++;
 						p += 10;
-					}while(zako <= klen);
+					}while(tick <= klen);
 				}
 				g.DrawString("X(cm)",scale,scalebrush,ofsX,ofsY+20);
 			}
@@ -3312,22 +3287,22 @@ namespace Radar3D_Light
                     zms = (float)(pb3DViewA.Height - 2) / (float)data3D.GetYcm(1);
                 }
                 klen = k / 10;
-				int zako;
-				zako = 0;
+				int tick;
+				tick = 0;
 				if( 0 <= klen){
 					p = 0;
 					do{
 						if(p<=k){
 							// Here the ticks count upward from the bottom, and x and y swap roles
 							// because the scale is vertical.
-							x = (float)(pbScaleY.Height - 21 - zako * 10.0 * zms + ofsY);
+							x = (float)(pbScaleY.Height - 21 - tick * 10.0 * zms + ofsY);
 							y = ofsX;
 							g.DrawLine(zeroline, y, x, y + 10, x);
 							g.DrawString(p.ToString(), scale, scalebrush, y + 12, x - 2);
 						}
-						zako++;
+						tick++;
 						p += 10;
-					}while(zako <= klen);
+					}while(tick <= klen);
 				}
 				g.DrawString("Y(cm)",scale,scalebrush,ofsX,ofsY+5);
 			}
@@ -3459,20 +3434,18 @@ namespace Radar3D_Light
                 // The report is scaled to the page less 50 px on each side. Width is fitted first,
                 // then height if it is still too tall. For example, 2480 x 3507 on an 850 x 1100
                 // page gives 750/2480, then 1000/3507, about 0.285.
-                Rectangle myrectangle1 = e.PageBounds;
-                float pwidth = (float)(myrectangle1.Width - 100);
-                Rectangle myrectangle2 = e.PageBounds;
-                float pheight = (float)(myrectangle2.Height - 100);
+                float pwidth = e.PageBounds.Width - 100;
+                float pheight = e.PageBounds.Height - 100;
 
-                if (pwidth < (float)bmp.Width)
+                if (pwidth < bmp.Width)
                 {
-                    ztmp = (float)(pwidth / bmp.Width);
+                    ztmp = pwidth / bmp.Width;
                 }
-                if (pheight < (float)bmp.Height * ztmp)
+                if (pheight < bmp.Height * ztmp)
                 {
-                    ztmp = (float)(pheight / (float)bmp.Height);
+                    ztmp = pheight / bmp.Height;
                 }
-                g.DrawImage(bmp, 50, 50, (float)((float)bmp.Width * ztmp), (float)((float)bmp.Height * ztmp));
+                g.DrawImage(bmp, 50, 50, bmp.Width * ztmp, bmp.Height * ztmp);
                 bmp.Dispose();
 
                 // The report always fits on a single page.
@@ -3608,25 +3581,16 @@ namespace Radar3D_Light
             pt = (float)(noddy +pb3DViewB.Height + pbColorBar.Height + pbScaleZ.Height+50);
 
             g.DrawString(data3D.GetMessage("MjInfo"), f, b, 10, pt);
-            Data3D d3d = data3D;
-            g.DrawString(d3d.GetMessage("MjDate") + " : " + d3d.GetMjDate(), f, b, 20, (pt + 15));
-            Data3D d3d0 = data3D;
-            g.DrawString(d3d0.GetMessage("VCount") + " : " + d3d0.GetVCount().ToString() + " 本", f, b, 20, (pt + 30));
-            Data3D d3d1 = data3D;
-            g.DrawString(d3d1.GetMessage("HCount") + " : " + d3d1.GetHCount().ToString() + " 本", f, b, 20, pt + 45);
-            Data3D d3d2 = data3D;
-            g.DrawString(d3d2.GetMessage("Pitch") + " : " + d3d2.GetPitch().ToString() + " cm", f, b, 20, (pt + 60));
+            g.DrawString(data3D.GetMessage("MjDate") + " : " + data3D.GetMjDate(), f, b, 20, (pt + 15));
+            g.DrawString(data3D.GetMessage("VCount") + " : " + data3D.GetVCount().ToString() + " 本", f, b, 20, (pt + 30));
+            g.DrawString(data3D.GetMessage("HCount") + " : " + data3D.GetHCount().ToString() + " 本", f, b, 20, pt + 45);
+            g.DrawString(data3D.GetMessage("Pitch") + " : " + data3D.GetPitch().ToString() + " cm", f, b, 20, (pt + 60));
             g.DrawString(data3D.GetMessage("AnaInfo"), f, b, 10, pt + 80);
             g.DrawString(data3D.GetMessage("Er") + " : " + String.Format("{0:0.0}", data3D.GetEr()), f, b, 20, (pt + 95));
-            int bb= barSens.Value - 2;
-            g.DrawString(data3D.GetMessage("Sens") + " : " + bb.ToString(), f, b, 20, (pt + 110));
+            g.DrawString(data3D.GetMessage("Sens") + " : " + (barSens.Value - 2).ToString(), f, b, 20, (pt + 110));
             g.DrawString(data3D.GetMessage("ViewInfo"), f, b, 10, pt + 130);
-            int aa = barViewWidth.Value + barViewTop.Value;
-            int cc = barViewTop.Value;
-            String txt6;
             String mt;
-            txt6 = data3D.GetMessage("ViewWidth") + " : " + cc.ToString() + " - " + aa.ToString() + " (cm)";
-            g.DrawString(txt6, f, b, 20, pt + 145);
+            g.DrawString(data3D.GetMessage("ViewWidth") + " : " + barViewTop.Value.ToString() + " - " + (barViewWidth.Value + barViewTop.Value).ToString() + " (cm)", f, b, 20, pt + 145);
 
             if (MenuViewRotateRight.Checked)
             {
@@ -3721,8 +3685,7 @@ namespace Radar3D_Light
 			// 測定情報
 			txt2 = data3D.GetMessage("ReportUser");
 			g.DrawString(txt2, f2, b, 10, py);
-			Data3D d3d0 = data3D;
-			txt2 = d3d0.mCompany + "　" + d3d0.mUser;
+			txt2 = data3D.mCompany + "　" + data3D.mUser;
 			g.DrawString(txt2, f2, b, 410, py);
 			txtr = g.MeasureString(txt2, f2);
 			py = (float)(txtr.Height + 20.0 + py);
@@ -3737,8 +3700,7 @@ namespace Radar3D_Light
 			py = (float)(txtr.Height + 20.0 + py);
 			txt2 = data3D.GetMessage("ReportSite");
 			g.DrawString(txt2, f2, b, 10, py);
-			d3d0 = data3D;
-			txt2 = d3d0.mSite + "  " + d3d0.mRegion;
+			txt2 = data3D.mSite + "  " + data3D.mRegion;
 			g.DrawString(txt2, f2, b, 410, py);
 			txtr = g.MeasureString(" ", f2);
 			py = (float)(txtr.Height + 20.0 + py);
@@ -3762,9 +3724,7 @@ namespace Radar3D_Light
 			// 解析結果
 			txt2 = data3D.GetMessage("ReportResult");
 			g.DrawString(txt2, f2, b, 10, py);
-			int bb = barViewWidth.Value + barViewTop.Value;
-			int ee = barViewTop.Value;
-			txt = data3D.GetMessage("ReportSelectDepth") + "\r\n" + ee.ToString() + " - " + bb.ToString() + " (cm)";
+			txt = data3D.GetMessage("ReportSelectDepth") + "\r\n" + barViewTop.Value.ToString() + " - " + (barViewWidth.Value + barViewTop.Value).ToString() + " (cm)";
 			g.DrawString(txt, f2s, b, 410, py);
 			g.DrawString(lbViewA.Text, f2s, b, 810, py);
 			txtr = g.MeasureString(txt, f2s);
@@ -3796,9 +3756,9 @@ namespace Radar3D_Light
 			// Both axes share one pixels-per-cm, the smaller of the two fits, so the image keeps
 			// its shape in cm. The height budget is halved because the strength and depth images
 			// are stacked.
-			float maxw = Convert.ToSingle((float)(1390.0 - bsize - 100.0));
+			float maxw = (float)(1390.0 - bsize - 100.0);
 			SizeF msize = g.MeasureString("M", f2);
-			float maxh = Convert.ToSingle((float)(3400.0 - py - (msize.Height + 20.0) * 7.0 - bsize - 300.0)) * 0.5f;
+			float maxh = (float)(3400.0 - py - (msize.Height + 20.0) * 7.0 - bsize - 300.0) * 0.5f;
 			double zx = (double)maxw / (double)cmX;
 			double zy = (double)maxh / (double)cmY;
 			float zms;				// 1cmあたりのドット数
@@ -4017,9 +3977,9 @@ namespace Radar3D_Light
 				// of the strength image.
 				Point[] points = data3D.GetAMode(ax, ay, Convert.ToInt32(bsize), Convert.ToInt32(bsize), barSens.Value, MenuView2DMig.Checked);
 				xleft = imgw + 810 + 5;
-				float left = Convert.ToSingle((float)xleft);
+				float left = (float)xleft;
 				ytop = py + imgh + 5;
-				float top = Convert.ToSingle((float)ytop);
+				float top = (float)ytop;
 				int k = 0;
 				if (0 < points.Length)
 				{
@@ -4055,7 +4015,7 @@ namespace Radar3D_Light
 					}
 					if (found)
 					{
-						cy = (float)((float)row + ytop);
+						cy = (float)(row + ytop);
 						g.DrawLine(rp, (float)xleft, cy, (float)(bsize + xleft), cy);
 					}
 				}
@@ -4272,32 +4232,26 @@ namespace Radar3D_Light
 			py = (float)(imgh + 200.0 + 30.0 + 30.0 + py);
 			txt2 = data3D.GetMessage("ReportMjCount");
 			g.DrawString(txt2, f2, b, 10, py);
-			Data3D d3d1 = data3D;
-			int cc1 = d3d1.GetVCount();
-			txt2 = data3D.GetMessage("ReportV") + " : " + cc1.ToString() + d3d1.GetMessage("ReportU");
-			d3d1 = data3D;
-			int cc2 = d3d1.GetHCount();
-			txt2 = txt2 + " " + data3D.GetMessage("ReportH") + " : " + cc2.ToString() + d3d1.GetMessage("ReportU");
+			txt2 = data3D.GetMessage("ReportV") + " : " + data3D.GetVCount().ToString() + data3D.GetMessage("ReportU");
+			txt2 = txt2 + " " + data3D.GetMessage("ReportH") + " : " + data3D.GetHCount().ToString() + data3D.GetMessage("ReportU");
 			g.DrawString(txt2, f2, b, 410, py);
 			txtr = g.MeasureString(txt2, f2);
 			py = (float)(txtr.Height + 20.0 + py);
 			txt2 = data3D.GetMessage("Pitch");
 			g.DrawString(txt2, f2, b, 10, py);
-			int cc3 = data3D.GetPitch();
-			txt2 = cc3.ToString() + " cm";
+			txt2 = data3D.GetPitch().ToString() + " cm";
 			g.DrawString(txt2, f2, b, 410, py);
 			txtr = g.MeasureString(txt2, f2);
 			py = (float)(txtr.Height + 20.0 + py);
 			txt2 = data3D.GetMessage("ReportViewMode");
 			g.DrawString(txt2, f2, b, 10, py);
-			Data3D d3d3 = data3D;
-			if (d3d3.GetMode() == 0)
+			if (data3D.GetMode() == 0)
 			{
-				txt2 = d3d3.GetMessage("ReportViewA");
+				txt2 = data3D.GetMessage("ReportViewA");
 			}
 			else
 			{
-				txt2 = d3d3.GetMessage("ReportViewB");
+				txt2 = data3D.GetMessage("ReportViewB");
 			}
 			g.DrawString(txt2, f2, b, 410, py);
 			txtr = g.MeasureString(txt2, f2);
@@ -4310,8 +4264,7 @@ namespace Radar3D_Light
 			py = (float)(txtr.Height + 20.0 + py);
 			txt2 = data3D.GetMessage("Sens");
 			g.DrawString(txt2, f2, b, 10, py);
-			int cc4 = barSens.Value - 2;
-			txt2 = cc4.ToString();
+			txt2 = (barSens.Value - 2).ToString();
 			g.DrawString(txt2, f2, b, 410, py);
 			txtr = g.MeasureString(txt2, f2);
 			py = (float)(txtr.Height + 20.0 + py);
@@ -4430,20 +4383,16 @@ namespace Radar3D_Light
                     double txty = (double)(50 - (int)(i * (-450.0) / max1)) + y;
                     p = (float) txty;
                     g.DrawLine(p3, xx3, p, xx2, p);
-                    int aa2 = i;
-                    String txt = Convert.ToString(aa2);
+                    String txt = Convert.ToString(i);
                     SizeF txtsize = g.MeasureString(txt, f3s);
                     g.DrawString(txt, f3s, v3, xx4, (float)(txty - txtsize.Height * 0.5));
                     i += 10;
                 } while (i <= aa);
-                int bb = barViewTop.Value;
-                String txt0 = bb.ToString();
+                String txt0 = barViewTop.Value.ToString();
                 SizeF txtsize0 = g.MeasureString(txt0, f3);
-                SizeF txtsize1 = g.MeasureString(txt0, f3); 
                 // The window start label sits just above the band and the end label just below it.
-                g.DrawString(txt0, f3, v3, (float)((175 - txtsize1.Width) * 0.5 + x), (float)(cp - txtsize0.Height));
-                bb = barViewWidth.Value + barViewTop.Value;
-                String txt1 = bb.ToString();
+                g.DrawString(txt0, f3, v3, (float)((175 - txtsize0.Width) * 0.5 + x), (float)(cp - txtsize0.Height));
+                String txt1 = (barViewWidth.Value + barViewTop.Value).ToString();
                 SizeF txtsize2 = g.MeasureString(txt1, f3);
                 g.DrawString(txt1, f3, v3, (float)((175 - txtsize2.Width) * 0.5 + x), (float)((double)view4mxdep + y));
             }
@@ -4547,13 +4496,10 @@ namespace Radar3D_Light
 				curPosX = xyz[0];
 				curPosY = xyz[1];
 				curPosZ = xyz[2];
-                int cc5= barViewTop.Value;
-                tbViewTopText.Text = cc5.ToString();
-                int cc6 = barViewWidth.Value;
-                tbViewWidthText.Text = cc6.ToString();
+                tbViewTopText.Text = barViewTop.Value.ToString();
+                tbViewWidthText.Text = barViewWidth.Value.ToString();
                 tbSensText.Text = String.Format("{0:0;-0;0}",barSens.Value - 2);
-                int cc7 = barCoreSize.Value;
-                tbCoreSizeText.Text = cc7.ToString();
+                tbCoreSizeText.Text = barCoreSize.Value.ToString();
 				// Here the range is set before Value, the reverse of MainForm_Load. The stored
 				// permittivity must lie within GetErMin..GetErMax.
 				barEr.Minimum = Convert.ToInt32(data3D.GetErMin() * 10);
@@ -4727,8 +4673,7 @@ namespace Radar3D_Light
 			{
 				barViewWidth.Value = 20;
 			}
-			int wid = barViewWidth.Value;
-			tbViewWidthText.Text = wid.ToString();
+			tbViewWidthText.Text = barViewWidth.Value.ToString();
 			SetCurPos();
 		}
 		/// <summary>
@@ -4790,7 +4735,7 @@ namespace Radar3D_Light
 		{
 			// A-mode and cursor printing apply only together with B-mode printing, so clearing
 			// B-mode clears both.
-			if( !(Boolean)this.MenuImageSettingsBMode.Checked )
+			if( !this.MenuImageSettingsBMode.Checked )
 			{
 				this.MenuImageSettingsAMode.Checked = false;
 				this.MenuImageSettingsCursol.Checked = false;
@@ -4799,7 +4744,7 @@ namespace Radar3D_Light
 
 		private void MenuImageSettings_Click(object sender, System.EventArgs e)
 		{
-			if( !(Boolean)this.MenuImageSettingsBMode.Checked )
+			if( !this.MenuImageSettingsBMode.Checked )
 			{
 				this.MenuImageSettingsAMode.Checked = false;
                 this.MenuImageSettingsAMode.Enabled = false;
