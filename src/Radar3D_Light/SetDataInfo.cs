@@ -544,34 +544,24 @@ namespace Radar3D_Light
         /// </summary>
         public void SetParam(int V, int H, int D)
         {
-            int tmpInt;
-            double tmpDbl;
-
-            //'---------- DATA BACKUP
+            // DATA BACKUP
             this.VCount = V;
             this.HCount = H;
             this.Pitch = D;
-            //'---------- NEW DATA SET
+            // NEW DATA SET
             this.barV.Value = V;
             this.barH.Value = this.HCount;
             this.barD.Value = this.Pitch;
-            //'----------
-            tmpInt = this.VCount;
-            this.tbV.Text = tmpInt.ToString();
-            tmpInt = this.HCount;
-            this.tbH.Text = tmpInt.ToString();
-            tmpInt = this.Pitch;
-            this.tbD.Text = tmpInt.ToString();
-            //'-----
+            this.tbV.Text = this.VCount.ToString();
+            this.tbH.Text = this.HCount.ToString();
+            this.tbD.Text = this.Pitch.ToString();
             this.Mode = 0;
             this.Mode2 = 0;
             this.SubtractFile = "";
             this.SubtractLine = 2.5;
             // ToString uses the current culture, as does the Parse in btnRead_Click, so the
             // default round-trips even where the decimal separator is a comma.
-            tmpDbl = 2.5;
-            this.textBoxSubtractLine.Text = tmpDbl.ToString();
-            //'----------
+            this.textBoxSubtractLine.Text = (2.5).ToString();
         }
 
         /// <summary>
@@ -580,13 +570,8 @@ namespace Radar3D_Light
         /// </summary>
         private void barV_Scroll(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
-            tmpInt = this.barV.Value;
-            this.VCount = tmpInt;
-            //'----------
-            tmpInt = this.VCount;
-            this.tbV.Text = tmpInt.ToString();
+            this.VCount = this.barV.Value;
+            this.tbV.Text = this.VCount.ToString();
         }
 
         /// <summary>
@@ -595,15 +580,11 @@ namespace Radar3D_Light
         /// </summary>
         private void button1_Click(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
             if (this.barV.Value > this.barV.Minimum)
             {
                 this.barV.Value -= 1;
-                tmpInt = this.barV.Value;
-                this.VCount = tmpInt;
-                tmpInt = this.VCount;
-                this.tbV.Text = tmpInt.ToString();
+                this.VCount = this.barV.Value;
+                this.tbV.Text = this.VCount.ToString();
             }
         }
 
@@ -612,103 +593,63 @@ namespace Radar3D_Light
         /// </summary>
         private void button2_Click(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
             if (this.barV.Value < this.barV.Maximum)
             {
-                //'----------
                 this.barV.Value += 1;
-                tmpInt = this.barV.Value;
-                this.VCount = tmpInt;
-                //'----------
-                tmpInt = this.VCount;
-                this.tbV.Text = tmpInt.ToString();
+                this.VCount = this.barV.Value;
+                this.tbV.Text = this.VCount.ToString();
             }
         }
 
         private void barH_Scroll(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
-            tmpInt = this.barH.Value;
-            this.HCount = tmpInt;
-            tmpInt = this.HCount;
-            //'----------
-            this.tbH.Text = tmpInt.ToString();
+            this.HCount = this.barH.Value;
+            this.tbH.Text = this.HCount.ToString();
         }
 
         private void button3_Click(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
             if (this.barH.Value > this.barH.Minimum)
             {
-                //'----------
                 this.barH.Value -= 1;
-                tmpInt = this.barH.Value;
-                this.HCount = tmpInt;
-                //'----------
-                tmpInt = this.HCount;
-                this.tbH.Text = tmpInt.ToString();
+                this.HCount = this.barH.Value;
+                this.tbH.Text = this.HCount.ToString();
             }
         }
 
         private void button4_Click(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
             if (this.barH.Value < this.barH.Maximum)
             {
-                //'----------
                 this.barH.Value += 1;
-                tmpInt = this.barH.Value;
-                this.HCount = tmpInt;
-                //'----------
-                tmpInt = this.HCount;
-                this.tbH.Text = tmpInt.ToString();
+                this.HCount = this.barH.Value;
+                this.tbH.Text = this.HCount.ToString();
             }
         }
 
         private void barD_Scroll(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
-            tmpInt = this.barD.Value;
-            this.Pitch = tmpInt;
-            tmpInt = this.Pitch;
-            //'----------
-            this.tbD.Text = tmpInt.ToString();
+            this.Pitch = this.barD.Value;
+            this.tbD.Text = this.Pitch.ToString();
         }
 
         private void button5_Click(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
             if (this.barD.Value > this.barD.Minimum)
             {
-                //'----------
                 this.barD.Value -= 1;
-                tmpInt = this.barD.Value;
-                this.Pitch = tmpInt;
-                //'----------
-                tmpInt = this.Pitch;
-                this.tbD.Text = tmpInt.ToString();
+                this.Pitch = this.barD.Value;
+                this.tbD.Text = this.Pitch.ToString();
             }
         }
 
         private void button6_Click(object sender,System.EventArgs e)
         {
-            int tmpInt;
-            //'----------
             if (this.barD.Value < this.barD.Maximum)
             {
-                //'----------
                 this.barD.Value += 1;
-                tmpInt = this.barD.Value;
-                this.Pitch = tmpInt;
-                //'----------
-                tmpInt = this.Pitch;
-                this.tbD.Text = tmpInt.ToString();
+                this.Pitch = this.barD.Value;
+                this.tbD.Text = this.Pitch.ToString();
             }
         }
 
@@ -718,7 +659,6 @@ namespace Radar3D_Light
         /// </summary>
         private void ErOption1_CheckedChanged(object sender,EventArgs e)
         {
-            //'----------
             if (this.ErOption1.Checked)
             {
                 this.Mode = 0;
@@ -734,7 +674,6 @@ namespace Radar3D_Light
         /// </summary>
         private void ModeOption1_CheckedChanged(object sender,EventArgs e)
         {
-            //'----------
             if (this.ModeOption1.Checked)
             {
                 this.Mode2 = 0;
@@ -751,7 +690,6 @@ namespace Radar3D_Light
         /// </summary>
         private void SetDataInfo_Load(object sender,EventArgs e)
         {
-            //'----------
             this.btnRead.DialogResult = DialogResult.OK;
             this.btnCancel.DialogResult = DialogResult.Cancel;
         }
@@ -782,7 +720,7 @@ namespace Radar3D_Light
         /// </summary>
         private void btnRead_Click(object sender,System.EventArgs e)
         {
-            //'---------- SUBTRACT
+            // SUBTRACT
             this.SubtractLine = double.Parse(this.textBoxSubtractLine.Text);
         }
 	}
