@@ -561,7 +561,7 @@ namespace Radar3D_Light
             this.SubtractLine = 2.5;
             // ToString uses the current culture, as does the Parse in btnRead_Click, so the
             // default round-trips even where the decimal separator is a comma.
-            this.textBoxSubtractLine.Text = (2.5).ToString();
+            this.textBoxSubtractLine.Text = this.SubtractLine.ToString();
         }
 
         /// <summary>
